@@ -1,0 +1,10 @@
+using UnityEngine;
+
+public class AppLovinManager : MonoBehaviour
+{
+	void Start ()
+	{
+		AppLovin.InitializeSdk();   
+		AppLovin.LoadRewardedInterstitial();
+	}
+}

@@ -1,0 +1,11 @@
+using UnityEngine;
+
+public class BlockCreator : MonoBehaviour {
+  void Start() {
+
+  }
+
+  void Update() {
+
+  }
+}

@@ -1,0 +1,15 @@
+using UnityEngine;
+
+public class Global : MonoBehaviour{
+   public static MonoBehaviour
+   mono;
+   
+   public static SceneManager
+   scene;
+   
+   public static string
+   deviceId;
+   
+   public static string
+   country;
+}
