@@ -2,6 +2,7 @@ using UnityEngine;
 using System.Collections.Generic;
 using System.IO;
 using ObveZa.MonoBehaviour.WWW.Json;
+using ObveZa.Basic.Data;
 
 /// <summary>
 /// Ranking screen. It builds one row per rank entry, either from the saved local score table or

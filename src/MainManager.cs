@@ -1,0 +1,221 @@
+using UnityEngine;
+using ObveZa.MonoBehaviour.WWW.Json;
+
+/// <summary>
+/// Kept across scenes: the language settings, the bgm, the play time and quitting.
+/// </summary>
+public class MainManager : MonoBehaviour
+{
+	/// <summary>
+	/// PlayerPrefs keys of the text language and the button language.
+	/// </summary>
+	public const string settingLanguageKey = "setting_language";
+	public const string settingButtonLanguageKey = "setting_button_language";
+
+	public const int languageJapanese = 0;
+	public const int languageEnglish = 1;
+
+	/// <summary>
+	/// Button sprites whose names start with this have a Japanese version named with jpSuffix.
+	/// </summary>
+	const string translatedSpritePrefix = "logo_";
+	const string jpSuffix = "_jp";
+
+	public static MainManager instance;
+
+	public static AudioSource bgm;
+
+	JsonOperation userStatusOperation;
+
+	/// <summary>
+	/// True when the ranking screen was opened from stage select, so its back button leads there.
+	/// </summary>
+	public bool stageSelectToRankingFlag;
+
+	public bool loadAdvertisementSuccessFlag;
+
+	/// <summary>
+	/// The advertisement and feature flags that the server sends.
+	/// </summary>
+	public AdList adList;
+
+	[System.Serializable]
+	public class AdList
+	{
+		public Ad[] adStatusList;
+
+		[System.Serializable]
+		public class Ad
+		{
+			/// <summary>
+			/// Ids of the flags the game asks for by name.
+			/// </summary>
+			public enum Flag
+			{
+				wednesday = 12,
+			}
+
+			public int id;
+			public int percentage;
+			public int state01;
+		}
+	}
+
+	/// <summary>
+	/// Total play time in seconds, kept in the save data.
+	/// </summary>
+	public double playTimeTotal
+	{
+		get { return SaveData.instance.data.playTime; }
+	}
+
+	void Awake()
+	{
+		if (instance != null)
+		{
+			Destroy(gameObject);
+			return;
+		}
+		instance = this;
+		DontDestroyOnLoad(gameObject);
+
+		// Set before SaveData loads, which replaces it with the saved id.
+		Global.deviceId = Cross.Android.UserData.DeviceId;
+		bgm = GetComponent<AudioSource>();
+	}
+
+	void Start()
+	{
+		if (string.IsNullOrEmpty(SaveData.instance.data.deviceId))
+		{
+			SaveData.instance.data.deviceId = Global.deviceId;
+		}
+		if (!SaveData.instance.data.muteFlag)
+		{
+			bgm.Play();
+		}
+		InitUserStatus();
+	}
+
+	void Update()
+	{
+		SaveData.instance.data.playTime += Time.deltaTime;
+	}
+
+	/// <summary>
+	/// Sends the user's name, country and progress to the server, which answers with the user id.
+	/// </summary>
+	public void InitUserStatus()
+	{
+		userStatusOperation = JsonManager.Create(URL.UpdateUserStatus, InitUserStatusSuccess,
+			Post.DeviceID, Global.deviceId,
+			Post.CountryCode, Global.country,
+			Post.UserName, SaveData.instance.data.userName,
+			Post.UserValue01, WorldManager.getStageStarsNumAll().ToString(),
+			Post.UserValue02, SaveData.instance.data.stageStars.Count.ToString(),
+			Post.TotalPlaytime, ((int)playTimeTotal).ToString());
+		if (userStatusOperation != null)
+		{
+			userStatusOperation.Start();
+		}
+	}
+
+	void InitUserStatusSuccess()
+	{
+		SampleJson.UpdateUserStatus status = userStatusOperation.GetJson<SampleJson.UpdateUserStatus>();
+		if (status != null && status.status)
+		{
+			SaveData.instance.data.user_id = status.user_id;
+		}
+	}
+
+	/// <summary>
+	/// The flag with this id, or null when the server sent none.
+	/// </summary>
+	public AdList.Ad GetAdFlag(int id)
+	{
+		if (adList == null || adList.adStatusList == null)
+		{
+			return null;
+		}
+		foreach (AdList.Ad ad in adList.adStatusList)
+		{
+			if (ad.id == id)
+			{
+				return ad;
+			}
+		}
+		return null;
+	}
+
+	/// <summary>
+	/// Whether the text language (or the button language, with buttonFlag) is Japanese. Until the
+	/// player chooses, it follows the device language.
+	/// </summary>
+	public bool GetLanguageIsJapanese(bool buttonFlag = false)
+	{
+		string key = buttonFlag ? settingButtonLanguageKey : settingLanguageKey;
+		int defaultLanguage = Application.systemLanguage == SystemLanguage.Japanese ? languageJapanese : languageEnglish;
+		return PlayerPrefs.GetInt(key, defaultLanguage) == languageJapanese;
+	}
+
+	/// <summary>
+	/// Shows the Japanese button sprites of every sprite in the scene, when the button language is
+	/// Japanese; otherwise the English ones.
+	/// </summary>
+	public void AllSpriteTranslationJapanese()
+	{
+		if (!GetLanguageIsJapanese(true))
+		{
+			AllSpriteTranslationEnglish();
+			return;
+		}
+		foreach (UISprite sprite in AllSprites())
+		{
+			if (sprite.spriteName.StartsWith(translatedSpritePrefix) && !sprite.spriteName.EndsWith(jpSuffix))
+			{
+				sprite.spriteName += jpSuffix;
+			}
+		}
+	}
+
+	/// <summary>
+	/// Shows the English button sprites, unless the button language is Japanese.
+	/// </summary>
+	public void AllSpriteTranslationEnglish()
+	{
+		if (GetLanguageIsJapanese(true))
+		{
+			AllSpriteTranslationJapanese();
+			return;
+		}
+		foreach (UISprite sprite in AllSprites())
+		{
+			if (sprite.spriteName.StartsWith(translatedSpritePrefix) && sprite.spriteName.EndsWith(jpSuffix))
+			{
+				sprite.spriteName = sprite.spriteName.Substring(0, sprite.spriteName.Length - jpSuffix.Length);
+			}
+		}
+	}
+
+	static System.Collections.Generic.List<UISprite> AllSprites()
+	{
+		System.Collections.Generic.List<UISprite> list = new System.Collections.Generic.List<UISprite>();
+		foreach (Transform root in FindObjectsOfType(typeof(Transform)))
+		{
+			if (root.parent == null)
+			{
+				list.AddRange(root.GetComponentsInChildren<UISprite>(true));
+			}
+		}
+		return list;
+	}
+
+	/// <summary>
+	/// Ends the game; SaveData saves on the way out.
+	/// </summary>
+	public void ApplicationQuit()
+	{
+		Application.Quit();
+	}
+}

@@ -1,0 +1,14 @@
+// EventWindow imports these two namespaces; nothing in them is called yet.
+namespace OrganizedSource
+{
+	static class NamespaceMarker
+	{
+	}
+}
+
+namespace OrganizedSource.MonoBehaviourOperation
+{
+	static class NamespaceMarker
+	{
+	}
+}

@@ -1,0 +1,68 @@
+// Stand-in for the NGUI plug-in: widgets keep their sprite name, text, colour and pivot; panels their
+// clip range. Nothing is drawn. Clicks reach the game as NGUI sends them: OnClick by SendMessage.
+using UnityEngine;
+
+public class UIWidget : MonoBehaviour
+{
+	public enum Pivot { TopLeft, Top, TopRight, Left, Center, Right, BottomLeft, Bottom, BottomRight }
+	public Color color = Color.white;
+	public Pivot pivot = Pivot.Center;
+	public int depth;
+	public int width = 100;
+	public int height = 100;
+	public float alpha { get { return color.a; } set { color.a = value; } }
+	public void MarkAsChanged() { }
+}
+
+public class UIAtlas : MonoBehaviour { }
+
+public class UISprite : UIWidget
+{
+	public string spriteName = string.Empty;
+	public UIAtlas atlas;
+	public float fillAmount = 1f;
+	public void MakePixelPerfect() { }
+}
+
+public class UILabel : UIWidget
+{
+	public string text = string.Empty;
+	public int lineWidth;
+	public bool supportEncoding = true;
+}
+
+public class UIPanel : MonoBehaviour
+{
+	public Vector4 clipRange;
+	public float alpha = 1f;
+	public int depth;
+	public void Refresh() { }
+}
+
+public class UIInput : MonoBehaviour
+{
+	public UILabel label;
+	public string defaultText = string.Empty;
+	public string text { get { return label != null ? label.text : value; } set { if (label != null) label.text = value; this.value = value; } }
+	public string value = string.Empty;
+}
+
+public static class NGUITools
+{
+	public static void Broadcast(string funcName) { foreach (GameObject go in Host.AllObjects()) if (go.transform.parent == null) go.BroadcastMessage(funcName, SendMessageOptions.DontRequireReceiver); }
+	public static void Broadcast(string funcName, object param) { foreach (GameObject go in Host.AllObjects()) if (go.transform.parent == null) go.BroadcastMessage(funcName, param, SendMessageOptions.DontRequireReceiver); }
+	public static void SetActive(GameObject go, bool state) { go.SetActive(state); }
+	public static GameObject AddChild(GameObject parent)
+	{
+		GameObject go = new GameObject("GameObject");
+		go.transform.SetParent(parent.transform, false);
+		go.layer = parent.layer;
+		return go;
+	}
+}
+
+public class SpringPanel : MonoBehaviour
+{
+	public Vector3 target;
+	public float strength = 10f;
+}
