@@ -52,7 +52,7 @@ namespace UnityEngine
 		public static int targetFrameRate = 60;
 		public static SystemLanguage systemLanguage
 		{
-			get { return System.Globalization.CultureInfo.CurrentUICulture.TwoLetterISOLanguageName == "ja" ? SystemLanguage.Japanese : SystemLanguage.English; }
+			get { return Device.Language == "ja" ? SystemLanguage.Japanese : SystemLanguage.English; }
 		}
 		/// <summary>Every address the game opens, in order.</summary>
 		public static readonly List<string> openedUrls = new List<string>();

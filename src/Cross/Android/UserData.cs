@@ -1,4 +1,3 @@
-using System.Globalization;
 using UnityEngine;
 
 namespace Cross.Android
@@ -30,11 +29,17 @@ namespace Cross.Android
 		}
 
 		/// <summary>
-		/// 端末の地域設定の国コード（大文字2文字）
+		/// 端末のロケールの国コード
 		/// </summary>
 		public static string CountryCode
 		{
-			get { return RegionInfo.CurrentRegion.TwoLetterISORegionName.ToUpper(); }
+			get
+			{
+				using (AndroidJavaClass locale = new AndroidJavaClass("java.util.Locale"))
+				using (AndroidJavaObject current = locale.CallStatic<AndroidJavaObject>("getDefault")) {
+					return current.Call<string>("getCountry");
+				}
+			}
 		}
 
 		/// <summary>
@@ -53,7 +58,13 @@ namespace Cross.Android
 			get
 			{
 				string sim = CountryCodeSim;
-				return string.IsNullOrEmpty(sim) ? CultureInfo.CurrentUICulture.TwoLetterISOLanguageName : sim;
+				if (!string.IsNullOrEmpty(sim)) {
+					return sim;
+				}
+				using (AndroidJavaClass locale = new AndroidJavaClass("java.util.Locale"))
+				using (AndroidJavaObject current = locale.CallStatic<AndroidJavaObject>("getDefault")) {
+					return current.Call<string>("getLanguage");
+				}
 			}
 		}
 

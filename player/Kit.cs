@@ -1,0 +1,118 @@
+using System;
+using System.Collections.Generic;
+using System.Reflection;
+using UnityEngine;
+
+/// <summary>
+/// What a scene file would hold, made in code: objects, their components and inspector values.
+/// </summary>
+public static class Kit
+{
+	public static GameObject Obj(string name, GameObject parent = null)
+	{
+		GameObject go = new GameObject(name);
+		if (parent != null)
+		{
+			go.transform.SetParent(parent.transform, false);
+			go.layer = parent.layer;
+		}
+		return go;
+	}
+
+	public static T Obj<T>(string name, GameObject parent = null) where T : Component
+	{
+		return Obj(name, parent).AddComponent<T>();
+	}
+
+	public static UISprite Sprite(string name, GameObject parent, string spriteName)
+	{
+		UISprite sprite = Obj<UISprite>(name, parent);
+		sprite.spriteName = spriteName;
+		return sprite;
+	}
+
+	public static UILabel Label(string name, GameObject parent, string text = "")
+	{
+		UILabel label = Obj<UILabel>(name, parent);
+		label.text = text;
+		return label;
+	}
+
+	/// <summary>A button as NGUI has it: a sprite with a collider, and a TouchMessage sending to each (target, method) pair.</summary>
+	public static TouchMessage Button(string name, GameObject parent, string spriteName, params object[] targetsAndMethods)
+	{
+		GameObject go = Sprite(name, parent, spriteName).gameObject;
+		go.AddComponent<BoxCollider>();
+		TouchMessage touch = go.AddComponent<TouchMessage>();
+		for (int i = 0; i + 1 < targetsAndMethods.Length; i += 2)
+		{
+			Send(touch, targetsAndMethods[i] as GameObject ?? ((Component)targetsAndMethods[i]).gameObject, (string)targetsAndMethods[i + 1]);
+		}
+		return touch;
+	}
+
+	public static void Send(TouchMessage touch, GameObject target, string method, string param = "")
+	{
+		touch.sendObjects.Add(new TouchMessage.SendObject { sendObject = target, methodName = method, stringParam = param });
+	}
+
+	/// <summary>A window: Window scales it open and shows its contents; MessageWindow drives it.</summary>
+	public static MessageWindow Window(string name, GameObject parent, out GameObject contents)
+	{
+		GameObject go = Obj(name, parent);
+		Window window = go.AddComponent<Window>();
+		window.openCloseTime = 0.2f;
+		contents = Obj("Contents", go);
+		window.tweenInvisibleObjects.Add(contents);
+		MessageWindow message = go.AddComponent<MessageWindow>();
+		message.window = window;
+		message.label = Label("Message", contents);
+		return message;
+	}
+
+	/// <summary>The objects every scene has: camera, the fade and the scene loader, and the kept managers' prefab.</summary>
+	public static void Common()
+	{
+		Obj<Camera>("Main Camera").gameObject.tag = "MainCamera";
+
+		// The managers' prefab: the first copy is kept across scenes, later copies remove themselves.
+		GameObject main = Obj("MainManager");
+		main.AddComponent<MainManager>();
+		main.AddComponent<SaveData>();
+		main.AddComponent<AudioSource>().loop = true;
+		main.AddComponent<ObveZa.MonoBehaviour.WWW.Json.JsonManager>();
+
+		LoadManager load = Obj<LoadManager>("LoadManager");
+		load.background = Sprite("Fade", load.gameObject, "black");
+		load.background.enabled = false;
+		SceneManager scene = Obj<SceneManager>("SceneManager");
+		scene.loadManager = load;
+		load.scene = scene;
+	}
+
+	/// <summary>Gives each public object field left empty a child of its own, named after the field.</summary>
+	public static void FillEmpty(Component component, int depth = 0)
+	{
+		foreach (FieldInfo field in component.GetType().GetFields(BindingFlags.Instance | BindingFlags.Public))
+		{
+			if (field.GetValue(component) as UnityEngine.Object != null) continue;
+			Type type = field.FieldType;
+			if (type == typeof(GameObject))
+			{
+				field.SetValue(component, Obj(field.Name, component.gameObject));
+			}
+			else if (typeof(Component).IsAssignableFrom(type) && !type.IsAbstract && type != typeof(Transform))
+			{
+				Component child = Obj(field.Name, component.gameObject).AddComponent(type);
+				if (type == typeof(MessageWindow))
+				{
+					MessageWindow window = (MessageWindow)child;
+					window.window = child.gameObject.AddComponent<Window>();
+					window.window.openCloseTime = 0.2f;
+				}
+				field.SetValue(component, child);
+				if (depth < 2 && type.Assembly == typeof(MainManager).Assembly) FillEmpty(child, depth + 1);
+			}
+		}
+	}
+}

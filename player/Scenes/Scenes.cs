@@ -1,0 +1,13 @@
+using UnityEngine;
+
+/// <summary>
+/// Every scene that the game loads by name, with its builder.
+/// </summary>
+public static class Scenes
+{
+	public static void Register()
+	{
+		Host.RegisterScene("Title", TitleScene.Build);
+		Host.RegisterScene("ModeSelect", ModeSelectScene.Build);
+	}
+}

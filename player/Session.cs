@@ -1,0 +1,118 @@
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.Linq;
+using UnityEngine;
+
+/// <summary>
+/// The host's part of a run: registers the scenes, starts at the title, takes the player's
+/// commands and tells what changed on screen. Program and the tests both drive it.
+/// </summary>
+public class Session
+{
+	public const float TapSettleSeconds = 1f;
+	public readonly List<string> log = new List<string>();
+
+	public Session(string dataFolder)
+	{
+		Debug.sink = line => { log.Add(line); if (Echo) Console.WriteLine(line); };
+		Host.Reset(dataFolder);
+		Scenes.Register();
+		Host.LoadSceneNow("Title");
+		Host.Run(TapSettleSeconds);
+	}
+
+	/// <summary>Whether log lines are printed as they come (the player) or only kept (the tests).</summary>
+	public static bool Echo;
+
+	public bool Ended { get { return Host.quitRequested; } }
+
+	/// <summary>Runs one command line and returns what changed on screen, or what show prints.</summary>
+	public List<string> Do(string line)
+	{
+		string[] words = line.Trim().Split(new[] { ' ' }, 2, StringSplitOptions.RemoveEmptyEntries);
+		if (words.Length == 0) return new List<string>();
+		string arg = words.Length > 1 ? words[1].Trim() : string.Empty;
+		List<string> before = Screen(null);
+		switch (words[0])
+		{
+			case "tap":
+				GameObject target = Find(arg);
+				if (target == null) return new List<string> { "no button named " + arg + " on screen" };
+				target.SendMessage("OnClick", SendMessageOptions.DontRequireReceiver);
+				Host.Run(TapSettleSeconds);
+				break;
+			case "touch": Touch(TouchPhase.Began, arg); break;
+			case "move": Touch(TouchPhase.Moved, arg); break;
+			case "release": Touch(TouchPhase.Ended, arg); break;
+			case "wait":
+				Host.Run(float.Parse(arg, CultureInfo.InvariantCulture));
+				break;
+			case "show":
+				return Screen(arg.Length > 0 ? arg : null);
+			case "quit":
+				Application.Quit();
+				break;
+			default:
+				return new List<string> { "commands: tap NAME, touch X Y, move X Y, release X Y, wait SECONDS, show [NAME], quit" };
+		}
+		List<string> after = Screen(null);
+		List<string> changes = before.Except(after).Select(s => "- " + s).Concat(after.Except(before).Select(s => "+ " + s)).ToList();
+		return changes;
+	}
+
+	static void Touch(TouchPhase phase, string arg)
+	{
+		string[] xy = arg.Split(' ');
+		Input.Feed(phase, float.Parse(xy[0], CultureInfo.InvariantCulture), float.Parse(xy[1], CultureInfo.InvariantCulture));
+		Host.Frame();
+	}
+
+	/// <summary>The visible object named so (or whose path ends so) that takes clicks: active, outside closed windows, collider enabled.</summary>
+	public static GameObject Find(string name)
+	{
+		foreach (GameObject go in Host.AllObjects())
+		{
+			string path = Path(go.transform);
+			if (go.name != name && !path.EndsWith("/" + name)) continue;
+			if (!Visible(go.transform)) continue;
+			Collider collider = go.GetComponent<Collider>();
+			if (collider != null && !collider.enabled) continue;
+			return go;
+		}
+		return null;
+	}
+
+	public static string Path(Transform t)
+	{
+		return t.parent == null ? t.name : Path(t.parent) + "/" + t.name;
+	}
+
+	/// <summary>Active, and not inside a window that is closed (scaled flat).</summary>
+	public static bool Visible(Transform t)
+	{
+		if (!t.gameObject.activeInHierarchy) return false;
+		for (Transform p = t; p != null; p = p.parent)
+			if (p.GetComponent<Window>() != null && p.localScale.y < 0.01f) return false;
+		return true;
+	}
+
+	/// <summary>The scene, the bgm, the open windows and the visible sprites and labels (under the object named so).</summary>
+	public static List<string> Screen(string under)
+	{
+		List<string> lines = new List<string> { "scene " + Application.loadedLevelName };
+		if (MainManager.bgm != null) lines.Add("bgm " + (MainManager.bgm.isPlaying ? "playing" : "stopped"));
+		foreach (GameObject go in Host.AllObjects())
+		{
+			string path = Path(go.transform);
+			if (under != null && go.name != under && !path.Contains("/" + under + "/") && !path.StartsWith(under + "/") && !path.EndsWith("/" + under)) continue;
+			if (!Visible(go.transform)) continue;
+			if (go.GetComponent<Window>() != null) lines.Add("window " + path + " open");
+			UISprite sprite = go.GetComponent<UISprite>();
+			if (sprite != null && sprite.enabled) lines.Add(path + " [" + sprite.spriteName + "]");
+			UILabel label = go.GetComponent<UILabel>();
+			if (label != null && label.enabled && label.text.Length > 0) lines.Add(path + " \"" + label.text + "\"");
+		}
+		return lines;
+	}
+}

@@ -1,0 +1,63 @@
+using System;
+using System.Collections.Generic;
+using System.Runtime.CompilerServices;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using UnityEngine;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+/// <summary>
+/// Starts the game as the player does, on a fresh data folder or again on the same one. A restart
+/// inside one test process first puts the game's static state back as a new process has it.
+/// </summary>
+static class Play
+{
+	public static string NewFolder()
+	{
+		return Path.Combine(Path.GetTempPath(), "bubble-tests", Guid.NewGuid().ToString("N"));
+	}
+
+	public static Session Fresh()
+	{
+		return Restart(NewFolder());
+	}
+
+	/// <summary>The game's static fields as a new process has them, read before any game code runs.</summary>
+	static readonly Dictionary<FieldInfo, object> initialStatics = ReadStatics();
+
+	static Dictionary<FieldInfo, object> ReadStatics()
+	{
+		Dictionary<FieldInfo, object> values = new Dictionary<FieldInfo, object>();
+		Type[] own = typeof(MainManager).Assembly.GetTypes();
+		IEnumerable<Type> closedBases = own.Select(t => t.BaseType).Where(b => b != null && b.IsConstructedGenericType);
+		foreach (Type type in own.Concat(closedBases).Where(t => !t.ContainsGenericParameters).Distinct())
+		{
+			RuntimeHelpers.RunClassConstructor(type.TypeHandle);
+			foreach (FieldInfo field in type.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic))
+				if (!field.IsLiteral && !field.IsInitOnly) values[field] = field.GetValue(null);
+		}
+		return values;
+	}
+
+	public static Session Restart(string folder)
+	{
+		ObveZa.Basic.Data.Serialize.Commit();
+		foreach (KeyValuePair<FieldInfo, object> pair in initialStatics) pair.Key.SetValue(null, pair.Value);
+		return new Session(folder);
+	}
+
+	/// <summary>Taps each named button in turn, failing when one is not on screen.</summary>
+	public static void Tap(this Session session, params string[] names)
+	{
+		foreach (string name in names)
+			Assert.DoesNotContain("no button named " + name + " on screen", session.Do("tap " + name));
+	}
+
+	public static T Find<T>(string name) where T : Component
+	{
+		return GameObject.Find(name).GetComponent<T>();
+	}
+}
