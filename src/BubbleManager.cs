@@ -252,7 +252,7 @@ public class BubbleManager : MonoBehaviour
         int stageNumber = WorldManager.GetStageNumber();
         string[] stageDatas = WorldManager.GetStageData();
 
-        if (WorldManager.worldMode == WorldManager.Mode.Main)
+        if (WorldManager.worldMode == WorldManager.Mode.Normal)
         {
             for (int i = 0; i < rayBubbleStageAndReduce.Count; i += 2)
             {

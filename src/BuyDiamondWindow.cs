@@ -21,6 +21,24 @@ public class BuyDiamondWindow : MonoBehaviour {
 		Diamond = 21,
 	}
 
+	/// <summary>
+	/// SendUserItemsDataの目的。Categoryの値と同じ。
+	/// </summary>
+	public enum UserItemsCategories{
+		連続挑戦包み = (int)Category.ContinueTicket,
+		スターボール = (int)Category.StarBubble,
+		未発見アイテム = (int)Category.Diamond,
+	}
+
+	/// <summary>
+	/// SendUserItemsDataの消費区分。ItemIdの値と同じ。
+	/// </summary>
+	public enum ItemMove{
+		連続挑戦包み = (int)ItemId.Use,
+		スターボール = (int)ItemId.Use,
+		未発見アイテム_Diamond = (int)ItemId.Get,
+	}
+
 	public enum ItemId{		//課金以外
 		Buy = 0,			//ポイント購入
 		Use = 1,			//アイテムの使用

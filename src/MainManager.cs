@@ -25,6 +25,13 @@ public class MainManager : MonoBehaviour
 
 	public static AudioSource bgm;
 
+	/// <summary>
+	/// The window of the information dialogs, kept with this object.
+	/// </summary>
+	public MessageWindow informationWindow;
+
+	int informationDialogNumber;
+
 	JsonOperation userStatusOperation;
 
 	/// <summary>
@@ -209,6 +216,41 @@ public class MainManager : MonoBehaviour
 			}
 		}
 		return list;
+	}
+
+	/// <summary>
+	/// Opens the information dialog of this number when it applies; NoChanceMessage applies while
+	/// no life is left. Closing it counts as a No; after SaveData.NoSumMax of them it stays closed.
+	/// </summary>
+	public void OpenInformationDialog(int dialogNumber)
+	{
+		if (SaveData.instance.GetDialogNoIdList(dialogNumber))
+		{
+			return;
+		}
+		if (dialogNumber == (int)DialogNumber.NoChanceMessage && SaveData.instance.data.chancePoint <= 0)
+		{
+			informationDialogNumber = dialogNumber;
+			int minutes = (int)(SaveData.instance.addChanceTime / 60);
+			informationWindow.text = GetLanguageIsJapanese(false)
+				? "ライフがありません。ライフは" + minutes + "分ごとに1つ回復します。"
+				: "No lives left. A life comes back every " + minutes + " minutes.";
+			informationWindow.openFlag = true;
+		}
+	}
+
+	void CloseInformationDialog()
+	{
+		SaveData.instance.SaveDialogNoIdList(informationDialogNumber);
+		informationWindow.openFlag = false;
+	}
+
+	/// <summary>
+	/// Shows the ad panel with this many ads; none hides it.
+	/// </summary>
+	public void SetAsterAndGameFeat(GameObject panel, int adCount)
+	{
+		panel.SetActive(adCount > 0);
 	}
 
 	/// <summary>

@@ -31,6 +31,22 @@ public class MessageWindow : MonoBehaviour
 		}
 	}
 
+	/// <summary>
+	/// Opens the window, as openFlag = true does.
+	/// </summary>
+	public void Open()
+	{
+		openFlag = true;
+	}
+
+	/// <summary>
+	/// Closes the window, as openFlag = false does.
+	/// </summary>
+	public void Close()
+	{
+		openFlag = false;
+	}
+
 	public string text
 	{
 		get { return label.text; }

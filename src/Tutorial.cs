@@ -73,7 +73,7 @@ public class Tutorial : MonoBehaviour
 	void InitStage001()
 	{
 		if( StageData.stageNumber != 1 ){ return; }
-		if( WorldManager.worldMode != WorldManager.WorldMode.Story ){ return; }
+		if( WorldManager.worldMode != WorldManager.Mode.Normal ){ return; }
 
 		updateFunc = UpdateStage001;
 
@@ -226,7 +226,7 @@ public class Tutorial : MonoBehaviour
 	void InitStage002()
 	{
 		if( StageData.stageNumber != 2 ){ return; }
-		if( WorldManager.worldMode != WorldManager.WorldMode.Story ){ return; }
+		if( WorldManager.worldMode != WorldManager.Mode.Normal ){ return; }
 
 		updateFunc = UpdateStage002;
 

@@ -66,3 +66,51 @@ public class SpringPanel : MonoBehaviour
 	public Vector3 target;
 	public float strength = 10f;
 }
+
+/// <summary>NGUI's tweens: run from "from" to "to" over duration once played, then call callWhenFinished on eventReceiver.</summary>
+public abstract class UITweener : MonoBehaviour
+{
+	public float duration = 1f;
+	public GameObject eventReceiver;
+	public string callWhenFinished;
+	float factor;
+	bool forward = true;
+
+	public void ResetToBeginning() { factor = forward ? 0f : 1f; Apply(factor); }
+	public void Play(bool forward) { this.forward = forward; enabled = true; }
+
+	void Update()
+	{
+		factor = Mathf.Clamp01(factor + (forward ? 1 : -1) * Time.deltaTime / Mathf.Max(duration, 1e-4f));
+		Apply(factor);
+		if (factor > 0f && factor < 1f) return;
+		enabled = false;
+		if (eventReceiver != null && !string.IsNullOrEmpty(callWhenFinished))
+			eventReceiver.SendMessage(callWhenFinished, SendMessageOptions.DontRequireReceiver);
+	}
+
+	protected abstract void Apply(float f);
+}
+
+public class TweenScale : UITweener
+{
+	public Vector3 from = Vector3.one, to = Vector3.one;
+	protected override void Apply(float f) { transform.localScale = Vector3.Lerp(from, to, f); }
+}
+
+public class TweenAlpha : UITweener
+{
+	public float from = 1f, to = 1f;
+	protected override void Apply(float f)
+	{
+		UIWidget w = GetComponent<UIWidget>();
+		if (w != null) w.alpha = Mathf.Lerp(from, to, f);
+	}
+}
+
+public class UIDraggableCamera : MonoBehaviour { }
+
+public class UIDragCamera : MonoBehaviour
+{
+	public UIDraggableCamera draggableCamera;
+}
