@@ -70,10 +70,26 @@ public static class Kit
 		return message;
 	}
 
+	/// <summary>NGUI's root: one local unit is one pixel of the 1136-pixel-high screen, as the camera maps touches.</summary>
+	public static GameObject UIRoot()
+	{
+		GameObject root = Obj("UI Root");
+		root.transform.localScale = Vector3.one * (2f / UnityEngine.Screen.height);
+		return root;
+	}
+
+	/// <summary>Sets a field by name, for the private fields that the inspector shows.</summary>
+	public static void Set(object target, string field, object value)
+	{
+		target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).SetValue(target, value);
+	}
+
 	/// <summary>The objects every scene has: camera, the fade and the scene loader, and the kept managers' prefab.</summary>
 	public static void Common()
 	{
-		Obj<Camera>("Main Camera").gameObject.tag = "MainCamera";
+		Camera camera = Obj<Camera>("Main Camera");
+		camera.gameObject.tag = "MainCamera";
+		camera.orthographicSize = 1f;
 
 		// The managers' prefab: the first copy is kept across scenes, later copies remove themselves.
 		GameObject main = Obj("MainManager");
@@ -81,6 +97,12 @@ public static class Kit
 		main.AddComponent<SaveData>();
 		main.AddComponent<AudioSource>().loop = true;
 		main.AddComponent<ObveZa.MonoBehaviour.WWW.Json.JsonManager>();
+		GameObject information;
+		main.GetComponent<MainManager>().informationWindow = Window("InformationWindow", main, out information);
+		Button("InformationCloseButton", information, "logo_close", main, "CloseInformationDialog");
+		Obj<UnityAdsManager>("UnityAdsManager");
+		Obj<ChartboostCustom>("Chartboost");
+		Obj<AppLovinManager>("AppLovin");
 
 		LoadManager load = Obj<LoadManager>("LoadManager");
 		load.background = Sprite("Fade", load.gameObject, "black");

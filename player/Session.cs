@@ -97,19 +97,49 @@ public class Session
 		return true;
 	}
 
+	/// <summary>The grid a row a line: 1-5 colours, a-e colours with a diamond, # other blocks, . empty; then the guide and the next bubbles.</summary>
+	static List<string> Board(BubbleManager m)
+	{
+		List<string> lines = new List<string>();
+		for (int y = 0; y < m.bubbleTotalY; y++)
+		{
+			char[] row = new char[m.bubbleTotalX];
+			for (int x = 0; x < m.bubbleTotalX; x++)
+			{
+				Bubble b = m.bubbles[y, x];
+				row[x] = !b.gameObject.activeSelf ? '.' : b.bubbleColor >= 5 ? '#' : b.diamondFlag ? (char)('a' + b.bubbleColor) : (char)('1' + b.bubbleColor);
+			}
+			lines.Add("row " + y.ToString("00") + (y % 2 == 1 ? "  " : " ") + string.Join(" ", row));
+		}
+		int guide = 0;
+		Bubble last = null;
+		foreach (Bubble r in m.rayBubbles) if (r.gameObject.activeSelf) { guide++; last = r; }
+		if (guide > 0) lines.Add("guide " + guide + " bubbles, last at " + Round(last.transform.localPosition));
+		lines.Add("next " + (m.nextBubble.bubbleColor + 1) + ", next-next " + (m.nextNextBubble.bubbleColor + 1) + (m.starBubbleFlag ? ", star bubble" : ""));
+		if (m.nextBubble.status == Bubble.Status.Shot) lines.Add("shot flying at " + Round(m.nextBubble.transform.localPosition));
+		lines.Add("bow angle " + Mathf.RoundToInt(m.angleArchery * Mathf.Rad2Deg));
+		return lines;
+	}
+
+	static string Round(Vector3 v) { return "(" + Mathf.RoundToInt(v.x) + ", " + Mathf.RoundToInt(v.y) + ")"; }
+
 	/// <summary>The scene, the bgm, the open windows and the visible sprites and labels (under the object named so).</summary>
 	public static List<string> Screen(string under)
 	{
 		List<string> lines = new List<string> { "scene " + Application.loadedLevelName };
 		if (MainManager.bgm != null) lines.Add("bgm " + (MainManager.bgm.isPlaying ? "playing" : "stopped"));
+		BubbleManager board = UnityEngine.Object.FindObjectOfType<BubbleManager>();
+		if (board != null && board.bubbles != null && under == null) lines.AddRange(Board(board));
 		foreach (GameObject go in Host.AllObjects())
 		{
+			if (board != null && go.GetComponent<Bubble>() != null) continue;
+			if (go.transform.parent != null && go.transform.parent.GetComponent<Bubble>() != null) continue;
 			string path = Path(go.transform);
 			if (under != null && go.name != under && !path.Contains("/" + under + "/") && !path.StartsWith(under + "/") && !path.EndsWith("/" + under)) continue;
 			if (!Visible(go.transform)) continue;
 			if (go.GetComponent<Window>() != null) lines.Add("window " + path + " open");
 			UISprite sprite = go.GetComponent<UISprite>();
-			if (sprite != null && sprite.enabled) lines.Add(path + " [" + sprite.spriteName + "]");
+			if (sprite != null && sprite.enabled && sprite.alpha > 0f) lines.Add(path + " [" + sprite.spriteName + "]");
 			UILabel label = go.GetComponent<UILabel>();
 			if (label != null && label.enabled && label.text.Length > 0) lines.Add(path + " \"" + label.text + "\"");
 		}

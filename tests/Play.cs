@@ -49,6 +49,25 @@ static class Play
 		return new Session(folder);
 	}
 
+	/// <summary>A fresh start, then the stage of this number of the main world loaded as the stage select loads it.</summary>
+	public static Session Stage(int number, bool endless = false)
+	{
+		Session session = Fresh();
+		WorldManager.worldMode = WorldManager.Mode.Normal;
+		StageData.stageNumber = number;
+		Application.LoadLevel(endless ? "Endless" : "Stage");
+		Host.Run(1f);
+		return session;
+	}
+
+	/// <summary>Aims at screen point (x, y) and lets go, then waits for the shot to land and settle.</summary>
+	public static void Shoot(this Session session, int x, int y, float settle = 1.5f)
+	{
+		session.Do("touch " + x + " " + y);
+		session.Do("release " + x + " " + y);
+		Host.Run(settle);
+	}
+
 	/// <summary>Taps each named button in turn, failing when one is not on screen.</summary>
 	public static void Tap(this Session session, params string[] names)
 	{

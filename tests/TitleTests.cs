@@ -109,6 +109,7 @@ public class TitleTests
 		Assert.Equal("StageSelect000", Play.Find<TouchMessage>("UI/StageButton").nextSceneName);
 		StageData.stageNumber = 4;
 		session.Tap("EndlessButton");
-		Assert.Equal(-1, StageData.stageNumber);
+		Assert.Equal("Endless", Application.loadedLevelName);
+		Assert.Equal(1, StageData.stageNumber);
 	}
 }

@@ -9,5 +9,7 @@ public static class Scenes
 	{
 		Host.RegisterScene("Title", TitleScene.Build);
 		Host.RegisterScene("ModeSelect", ModeSelectScene.Build);
+		Host.RegisterScene("Stage", StageScene.BuildStage);
+		Host.RegisterScene("Endless", StageScene.BuildEndless);
 	}
 }

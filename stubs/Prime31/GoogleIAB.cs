@@ -1,6 +1,7 @@
 // Stand-in for Prime31's Google Play billing plug-in and the store behind it. Billing is supported,
 // and every purchase answers unpaid: purchaseFailedEvent. Nothing here can answer paid.
 using System;
+using UnityEngine;
 
 namespace Prime31
 {
@@ -20,6 +21,7 @@ namespace Prime31
 		public static void purchaseProduct(string sku) { purchaseProduct(sku, string.Empty); }
 		public static void purchaseProduct(string sku, string developerPayload)
 		{
+			Debug.Log("Google Play store: purchase of " + sku + " not paid");
 			GoogleIABManager.RaisePurchaseFailed("User canceled: no payment was made for " + sku, 1);
 		}
 
