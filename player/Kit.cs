@@ -57,12 +57,12 @@ public static class Kit
 	}
 
 	/// <summary>A window: Window scales it open and shows its contents; MessageWindow drives it.</summary>
-	public static MessageWindow Window(string name, GameObject parent, out GameObject contents)
+	public static MessageWindow Window(string name, GameObject parent, out GameObject contents, string contentsName = "Contents")
 	{
 		GameObject go = Obj(name, parent);
 		Window window = go.AddComponent<Window>();
 		window.openCloseTime = 0.2f;
-		contents = Obj("Contents", go);
+		contents = Obj(contentsName, go);
 		window.tweenInvisibleObjects.Add(contents);
 		MessageWindow message = go.AddComponent<MessageWindow>();
 		message.window = window;

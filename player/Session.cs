@@ -133,11 +133,14 @@ public class Session
 		foreach (GameObject go in Host.AllObjects())
 		{
 			if (board != null && go.GetComponent<Bubble>() != null) continue;
+			if (go.transform.parent != null && go.transform.parent.GetComponent<StageIcon>() != null) continue;
 			if (go.transform.parent != null && go.transform.parent.GetComponent<Bubble>() != null) continue;
 			string path = Path(go.transform);
 			if (under != null && go.name != under && !path.Contains("/" + under + "/") && !path.StartsWith(under + "/") && !path.EndsWith("/" + under)) continue;
 			if (!Visible(go.transform)) continue;
 			if (go.GetComponent<Window>() != null) lines.Add("window " + path + " open");
+			StageIcon icon = go.GetComponent<StageIcon>();
+			if (icon != null) lines.Add(path + " stage " + (icon.lockIcon.activeSelf && icon.lockIcon.transform.localScale.x > 0.01f ? "locked" : icon.starTotal > 0 ? "cleared, " + icon.starTotal + " stars" : "open"));
 			UISprite sprite = go.GetComponent<UISprite>();
 			if (sprite != null && sprite.enabled && sprite.alpha > 0f) lines.Add(path + " [" + sprite.spriteName + "]");
 			UILabel label = go.GetComponent<UILabel>();

@@ -102,11 +102,45 @@ public class MainManager : MonoBehaviour
 			bgm.Play();
 		}
 		InitUserStatus();
+
+		// Lives also come back while the game is closed: the time since the last save counts.
+		double away = 0;
+		if (SaveData.instance.data.logoutTime > 0)
+		{
+			away = (System.DateTime.Now.Ticks - SaveData.instance.data.logoutTime) / (double)System.TimeSpan.TicksPerSecond;
+		}
+		UpdateChance((float)System.Math.Max(0, away));
 	}
 
 	void Update()
 	{
 		SaveData.instance.data.playTime += Time.deltaTime;
+		UpdateChance(Time.deltaTime);
+	}
+
+	/// <summary>
+	/// Counts addChanceTimer down by seconds; each time it runs out a life is added and it starts
+	/// again from SaveData.addChanceTime. With full lives it stays at addChanceTime.
+	/// </summary>
+	void UpdateChance(float seconds)
+	{
+		SaveData save = SaveData.instance;
+		while (save.data.chancePoint < save.data.chanceMax)
+		{
+			if (save.data.addChanceTimer <= 0f || save.data.addChanceTimer > save.addChanceTime)
+			{
+				save.data.addChanceTimer = save.addChanceTime;
+			}
+			if (seconds < save.data.addChanceTimer)
+			{
+				save.data.addChanceTimer -= seconds;
+				return;
+			}
+			seconds -= save.data.addChanceTimer;
+			save.data.addChanceTimer = 0f;
+			save.data.chancePoint++;
+		}
+		save.data.addChanceTimer = save.addChanceTime;
 	}
 
 	/// <summary>

@@ -60,6 +60,17 @@ static class Play
 		return session;
 	}
 
+	/// <summary>A fresh start with these stars saved for the first stages of the main world, then the stage select.</summary>
+	public static Session StageSelect(params int[] stars)
+	{
+		string folder = NewFolder();
+		Restart(folder);
+		for (int i = 0; i < stars.Length; i++) SaveData.instance.StageSave(0, i + 1, stars[i]);
+		Session session = Restart(folder);
+		session.Tap("StartButton", "StageButton");
+		return session;
+	}
+
 	/// <summary>Aims at screen point (x, y) and lets go, then waits for the shot to land and settle.</summary>
 	public static void Shoot(this Session session, int x, int y, float settle = 1.5f)
 	{

@@ -31,7 +31,7 @@ public class StageTests
 	[Fact]
 	public void J12_ReleaseFiresLandsAndCountsTheShot()
 	{
-		Session session = Play.Stage(4);
+		Session session = Play.Stage(5);
 		int nextNext = Bubbles.nextNextBubble.bubbleColor;
 		session.Shoot(320, 700, 0.1f);
 		Assert.Equal(Bubble.Status.Shot, Bubbles.nextBubble.status);
@@ -104,7 +104,7 @@ public class StageTests
 	[Fact]
 	public void J16_OutOfShotsContinueWithATicketAddsEight()
 	{
-		Session session = Play.Stage(4);
+		Session session = Play.Stage(5);
 		SaveData.instance.data.continuePoint = 1;
 		session.Shoot(320, 700);
 		Assert.True(Stage.continueWindow.openFlag);
@@ -120,7 +120,7 @@ public class StageTests
 	[Fact]
 	public void J16_WithoutTicketTheStoreAnswersUnpaidAndNoEndsTheGame()
 	{
-		Session session = Play.Stage(4);
+		Session session = Play.Stage(5);
 		session.Shoot(320, 700);
 		session.Tap("ContinueYesButton");
 		Assert.Contains(session.log, l => l.Contains("purchase of continueticket not paid"));
@@ -135,7 +135,7 @@ public class StageTests
 	[Fact]
 	public void J16_CountdownRunningOutEndsTheGame()
 	{
-		Session session = Play.Stage(4);
+		Session session = Play.Stage(5);
 		session.Shoot(320, 700);
 		Host.Run(12f);
 		Assert.True(Stage.resultWindow.gameObject.activeSelf);
@@ -188,7 +188,7 @@ public class StageTests
 		Assert.True(window.openFlag);
 		session.Tap("SwapButton");
 		Assert.False(window.openFlag);
-		Play.Stage(5);
+		Play.Stage(6);
 		Assert.False(Play.Find<MessageWindow>("UI Root/TutorialWindow").openFlag);
 	}
 

@@ -9,6 +9,7 @@ public static class Scenes
 	{
 		Host.RegisterScene("Title", TitleScene.Build);
 		Host.RegisterScene("ModeSelect", ModeSelectScene.Build);
+		Host.RegisterScene("StageSelect000", StageSelectScene.Build);
 		Host.RegisterScene("Stage", StageScene.BuildStage);
 		Host.RegisterScene("Endless", StageScene.BuildEndless);
 	}

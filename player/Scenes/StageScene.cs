@@ -47,7 +47,9 @@ public static class StageScene
 
 		Shop.Windows(root, go, stage);
 		stage.lifePointBuyButton = Shop.DiamondItem("LifePointBuy", root, BuyDiamondButton.ItemType.LifeUp, go);
+		stage.lifePointBuyButton.gameObject.SetActive(false);
 		stage.starBubbleBuyButton = Shop.DiamondItem("StarBubbleBuy", root, BuyDiamondButton.ItemType.StarBubble, go);
+		stage.starBubbleBuyButton.gameObject.SetActive(false);
 		stage.continueTicketBuyButton = Kit.Obj<BillingControllerCustom>("ContinueTicketBuy", root);
 		stage.continueTicketBuyButton.billingProductId = Cross.Android.BillingProductId.continueticket;
 
