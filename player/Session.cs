@@ -42,6 +42,13 @@ public class Session
 				target.SendMessage("OnClick", SendMessageOptions.DontRequireReceiver);
 				Host.Run(TapSettleSeconds);
 				break;
+			case "type":
+				string[] input = arg.Split(new[] { ' ' }, 2);
+				GameObject field = Find(input[0]);
+				if (field == null || field.GetComponent<UIInput>() == null) return new List<string> { "no input named " + input[0] + " on screen" };
+				field.GetComponent<UIInput>().text = input.Length > 1 ? input[1] : string.Empty;
+				Host.Frame();
+				break;
 			case "touch": Touch(TouchPhase.Began, arg); break;
 			case "move": Touch(TouchPhase.Moved, arg); break;
 			case "release": Touch(TouchPhase.Ended, arg); break;
@@ -54,7 +61,7 @@ public class Session
 				Application.Quit();
 				break;
 			default:
-				return new List<string> { "commands: tap NAME, touch X Y, move X Y, release X Y, wait SECONDS, show [NAME], quit" };
+				return new List<string> { "commands: tap NAME, type NAME TEXT, touch X Y, move X Y, release X Y, wait SECONDS, show [NAME], quit" };
 		}
 		List<string> after = Screen(null);
 		List<string> changes = before.Except(after).Select(s => "- " + s).Concat(after.Except(before).Select(s => "+ " + s)).ToList();

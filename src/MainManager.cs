@@ -33,6 +33,7 @@ public class MainManager : MonoBehaviour
 	int informationDialogNumber;
 
 	JsonOperation userStatusOperation;
+	JsonOperation adStatusOperation;
 
 	/// <summary>
 	/// True when the ranking screen was opened from stage select, so its back button leads there.
@@ -102,6 +103,7 @@ public class MainManager : MonoBehaviour
 			bgm.Play();
 		}
 		InitUserStatus();
+		InitLogin();
 
 		// Lives also come back while the game is closed: the time since the last save counts.
 		double away = 0;
@@ -158,6 +160,36 @@ public class MainManager : MonoBehaviour
 		if (userStatusOperation != null)
 		{
 			userStatusOperation.Start();
+		}
+	}
+
+	/// <summary>
+	/// Counts this start as a login, tells the server, and asks it for the ad flags.
+	/// </summary>
+	void InitLogin()
+	{
+		SaveData.instance.data.loginTotal++;
+		JsonOperation login = JsonManager.Create(URL.InsertUserLogin,
+			Post.DeviceID, Global.deviceId,
+			Post.LoginDateTime, System.DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss"));
+		if (login != null)
+		{
+			login.Start();
+		}
+		adStatusOperation = JsonManager.Create(URL.LoadAdStatus, LoadAdStatusSuccess, Post.DeviceID, Global.deviceId);
+		if (adStatusOperation != null)
+		{
+			adStatusOperation.Start();
+		}
+	}
+
+	void LoadAdStatusSuccess()
+	{
+		AdList list = adStatusOperation.GetJson<AdList>();
+		if (list != null)
+		{
+			adList = list;
+			loadAdvertisementSuccessFlag = true;
 		}
 	}
 

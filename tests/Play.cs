@@ -17,7 +17,8 @@ static class Play
 {
 	public static string NewFolder()
 	{
-		return Path.Combine(Path.GetTempPath(), "bubble-tests", Guid.NewGuid().ToString("N"));
+		// Each test's server state lies beside its device folder, in game-server.
+		return Path.Combine(Path.GetTempPath(), "bubble-tests", Guid.NewGuid().ToString("N"), "device");
 	}
 
 	public static Session Fresh()

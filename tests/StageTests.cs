@@ -165,7 +165,7 @@ public class StageTests
 
 		session.Tap("ShopButton");
 		Assert.True(Stage.shopWindow.openFlag);
-		Assert.Equal("x5", Play.Find<UILabel>("UI Root/ShopWindow/Contents/ShopLife").text);
+		Assert.Equal("x" + SaveData.instance.data.chancePoint, Play.Find<UILabel>("UI Root/ShopWindow/Contents/ShopLife").text);
 		Assert.True(Bubbles.stopFlag);
 	}
 

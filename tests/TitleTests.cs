@@ -15,7 +15,8 @@ public class TitleTests
 		Assert.False(Play.Find<LoadManager>("LoadManager").background.enabled);
 		Assert.Equal(SystemInfo.deviceUniqueIdentifier, Global.deviceId);
 		Assert.Equal(Device.Country, Global.country);
-		Assert.Equal(5, SaveData.instance.data.chancePoint);
+		// Five lives, and the first day's login bonus heart.
+		Assert.Equal(6, SaveData.instance.data.chancePoint);
 		Assert.True(File.Exists(Path.Combine(folder, "save.db")));
 		Assert.Contains("bgm playing", Session.Screen(null));
 	}
@@ -89,7 +90,7 @@ public class TitleTests
 
 		session = Play.Restart(folder);
 		data = SaveData.instance.data;
-		Assert.Equal(new[] { 3, 2, 4 }, new[] { data.chancePoint, data.starBubblePoint, data.loginTotal });
+		Assert.Equal(new[] { 3, 2, 5 }, new[] { data.chancePoint, data.starBubblePoint, data.loginTotal });
 		Assert.Equal("Kaede", data.userName);
 		Assert.True(data.playTime >= 100);
 		Assert.Equal(new[] { 3 }, data.stageStars);

@@ -12,5 +12,7 @@ public static class Scenes
 		Host.RegisterScene("StageSelect000", StageSelectScene.Build);
 		Host.RegisterScene("Stage", StageScene.BuildStage);
 		Host.RegisterScene("Endless", StageScene.BuildEndless);
+		Host.RegisterScene("Ranking", RankingScene.Build);
+		Host.RegisterScene("EventRanking", EventRankingScene.Build);
 	}
 }

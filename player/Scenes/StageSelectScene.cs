@@ -140,6 +140,7 @@ public static class StageSelectScene
 		events.eventWindowLogoSprite = Kit.Sprite("EventLogo", contents, "event");
 		events.wednesdayButton = EventButton("WednesdayButton", contents, manager, "SetWednesdayWorld");
 		events.event1Button = EventButton("Event1Button", contents, manager, "SetEvent1World");
+		Kit.Button("EventRankingButton", contents, "ev_rank").nextSceneName = "EventRanking";
 		Kit.Button("EventCloseButton", contents, "logo_close", events.eventWindow, "Close");
 	}
 

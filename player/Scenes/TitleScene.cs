@@ -21,6 +21,8 @@ public static class TitleScene
 		Kit.Button("SettingButton", ui, "setting", title, "OpenSetting");
 
 		title.setting = BuildSetting(ui);
+		TitleExtras.Gifts(ui);
+		TitleExtras.LoginBonus(ui);
 
 		GameObject quitContents;
 		MessageWindow quit = Kit.Window("QuitWindow", ui, out quitContents);

@@ -15,9 +15,13 @@ namespace UnityEngine
 	public class WWW : System.IDisposable
 	{
 		public readonly string url;
-		public string text { get; private set; }
-		public string error { get; private set; }
-		public bool isDone { get; private set; }
+		readonly string answer, failure;
+		readonly int sentFrame = Host.frameCount;
+
+		/// <summary>The answer arrives with the next frame, as a request over the network would.</summary>
+		public bool isDone { get { return Host.frameCount > sentFrame; } }
+		public string text { get { return isDone ? answer : string.Empty; } }
+		public string error { get { return isDone ? failure : null; } }
 		public float progress { get { return isDone ? 1f : 0f; } }
 		public byte[] bytes { get { return Encoding.UTF8.GetBytes(text ?? string.Empty); } }
 
@@ -27,9 +31,8 @@ namespace UnityEngine
 			this.url = url;
 			string body, err;
 			GameServer.Server.Handle(url, form == null ? new Dictionary<string, string>() : form.fields, out body, out err);
-			text = body ?? string.Empty;
-			error = err;
-			isDone = true;
+			answer = body ?? string.Empty;
+			failure = err;
 		}
 		public void Dispose() { }
 	}
