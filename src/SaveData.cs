@@ -483,7 +483,7 @@ public class SaveData : MonoBehaviour
 		/// </summary>
 		public List<int> stageStars;
 
-		public List<RankingManager.RankList.Rank> localScoreList;
+		public List<RankingManager.RankList.Rank> localScoreList = new List<RankingManager.RankList.Rank>();
 
 		/// <summary>
 		/// ハートのポイント

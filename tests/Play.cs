@@ -17,8 +17,15 @@ static class Play
 {
 	public static string NewFolder()
 	{
-		// Each test's server state lies beside its device folder, in game-server.
+		// Each test's server state lies beside its device folder, in game-server, on today's clock.
+		GameServer.Server.clock = () => DateTime.Now;
 		return Path.Combine(Path.GetTempPath(), "bubble-tests", Guid.NewGuid().ToString("N"), "device");
+	}
+
+	/// <summary>Another device's data folder beside this one, sharing its server.</summary>
+	public static string OtherDevice(string name)
+	{
+		return Path.Combine(Path.GetDirectoryName(Application.persistentDataPath), name);
 	}
 
 	public static Session Fresh()
