@@ -93,7 +93,7 @@ public static class Kit
 
 		// The managers' prefab: the first copy is kept across scenes, later copies remove themselves.
 		GameObject main = Obj("MainManager");
-		main.AddComponent<MainManager>();
+		main.AddComponent<MainManager>().moreUrl = "https://apps.example/more-games";
 		main.AddComponent<SaveData>();
 		main.AddComponent<AudioSource>().loop = true;
 		main.AddComponent<ObveZa.MonoBehaviour.WWW.Json.JsonManager>();
@@ -103,6 +103,7 @@ public static class Kit
 		Obj<UnityAdsManager>("UnityAdsManager");
 		Obj<ChartboostCustom>("Chartboost");
 		Obj<AppLovinManager>("AppLovin");
+		Obj<BannerManager>("Banner");
 
 		LoadManager load = Obj<LoadManager>("LoadManager");
 		load.background = Sprite("Fade", load.gameObject, "black");

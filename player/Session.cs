@@ -11,6 +11,8 @@ using UnityEngine;
 public class Session
 {
 	public const float TapSettleSeconds = 1f;
+	/// <summary>The title's fade and the login bonus window have opened by then.</summary>
+	public const float StartSeconds = 1.5f;
 	public readonly List<string> log = new List<string>();
 
 	public Session(string dataFolder)
@@ -19,7 +21,7 @@ public class Session
 		Host.Reset(dataFolder);
 		Scenes.Register();
 		Host.LoadSceneNow("Title");
-		Host.Run(TapSettleSeconds);
+		Host.Run(StartSeconds);
 	}
 
 	/// <summary>Whether log lines are printed as they come (the player) or only kept (the tests).</summary>

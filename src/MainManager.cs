@@ -43,6 +43,11 @@ public class MainManager : MonoBehaviour
 	public bool loadAdvertisementSuccessFlag;
 
 	/// <summary>
+	/// The address the more-games button opens.
+	/// </summary>
+	public string moreUrl;
+
+	/// <summary>
 	/// The advertisement and feature flags that the server sends.
 	/// </summary>
 	public AdList adList;

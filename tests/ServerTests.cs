@@ -171,4 +171,25 @@ public class ServerTests
 		Assert.Equal("Day 1 consecutive login.", Play.Find<LoginBonus>("UI/LoginBonus").continueLabel.text);
 		Assert.Equal(3, SaveData.instance.data.totalLoginDay);
 	}
+
+	[Theory]
+	[InlineData(BuyButton.Category.LifeLimitPlus, 7, 2, 0)]
+	[InlineData(BuyButton.Category.ContinueTicket, 5, 0, 2)]
+	[InlineData(BuyButton.Category.BombBubble, 5, 0, 0)]
+	public void ReceivedPresentsGrantByTheirType(BuyButton.Category type, int chanceMax, int extraLives, int continues)
+	{
+		Session session = Play.Fresh();
+		Host.Run(1f);
+		session.Tap("LoginBonusCloseButton", "GiftButton");
+		int lives = SaveData.instance.data.chancePoint;
+		GiftIndex gift = UnityEngine.Object.FindObjectsOfType(typeof(GiftIndex)).Cast<GiftIndex>().First(g => g.name.EndsWith("(Clone)"));
+		gift.presentType = (int)type;
+		gift.elementVolume = 2;
+		gift.SendMessage("OnClick");
+		Host.Run(0.5f);
+		Assert.Equal(chanceMax, SaveData.instance.data.chanceMax);
+		Assert.Equal(lives + extraLives, SaveData.instance.data.chancePoint);
+		Assert.Equal(continues, SaveData.instance.data.continuePoint);
+		Assert.Equal(type == BuyButton.Category.BombBubble ? 2 : 0, SaveData.instance.data.bombBubblePoint);
+	}
 }

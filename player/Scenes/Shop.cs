@@ -20,13 +20,10 @@ public static class Shop
 		string[] products = { "diamond1", "diamond2", "diamond3", "diamond4", "diamond5", "diamond6" };
 		for (int i = 0; i < products.Length; i++)
 		{
-			BuyButton buy = Kit.Button("Diamond" + (i + 1) + "Button", contents, "diamond").gameObject.AddComponent<BuyButton>();
-			buy.buyWindow = moneyWindow;
-			buy.itemId = products[i];
-			buy.titleJp = "ダイヤ"; buy.titleEn = "Diamonds";
-			buy.itemSpriteName = "diamond";
-			buy.buySuccessMethodName = "BuySuccessDiamond" + (i + 1);
+			MoneyItem("Diamond" + (i + 1) + "Button", contents, products[i], "diamond", "BuySuccessDiamond" + (i + 1));
 		}
+		MoneyItem("LifeMoneyButton", contents, "lifepoint", "life", "BuySuccessLifePoint");
+		MoneyItem("ContinueMoneyButton", contents, "continueticket", "ball", "BuySccessContinueTicket");
 		Kit.Button("DiamondShopCloseButton", contents, "logo_close", diamondShop, "Close");
 
 		diamondWindow = BuildDiamondWindow(root, manager);
@@ -44,6 +41,17 @@ public static class Shop
 			Kit.Button("ShopDiamondButton", contents, "diamond", manager, "OpenDiamondShopWindow");
 			Kit.Button("ShopCloseButton", contents, "logo_close", stage.shopWindow, "Close", manager, "BuyStop");
 		}
+	}
+
+	/// <summary>A button that buys a product with money through the scene's store window.</summary>
+	static void MoneyItem(string name, GameObject parent, string product, string sprite, string success)
+	{
+		BuyButton buy = Kit.Button(name, parent, sprite).gameObject.AddComponent<BuyButton>();
+		buy.buyWindow = moneyWindow;
+		buy.itemId = product;
+		buy.titleJp = product; buy.titleEn = product;
+		buy.itemSpriteName = sprite;
+		buy.buySuccessMethodName = success;
 	}
 
 	public static MessageWindow DiamondShop { get { return diamondShop; } }

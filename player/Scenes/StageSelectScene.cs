@@ -87,6 +87,30 @@ public static class StageSelectScene
 		Kit.Button("UnlockCloseButton", contents, "logo_ok", m.unlockWindow, "Close");
 
 		BuildEventWindow(root, go);
+		BuildAdHeart(root, hud);
+	}
+
+	/// <summary>The ad heart: its button shows while ads may give lives; watching fills the heart, a full heart gives a life.</summary>
+	static void BuildAdHeart(GameObject root, GameObject hud)
+	{
+		GameObject contents;
+		MessageWindow info = Kit.Window("AdHeartWindow", root, out contents);
+		GameObject button = Kit.Button("AdHeartButton", hud, "movie", info, "Open").gameObject;
+		UnityAdsButton ads = Kit.Obj<UnityAdsButton>("Unity Ads Button", hud);
+		Kit.Button("WatchButton", contents, "logo_movie", ads, "OnClick");
+		Kit.Set(ads, "buttonObject", button);
+		Kit.Set(ads, "infoWindow", info);
+		Kit.Set(ads, "heartSprite", Kit.Sprite("AdHeart", contents, "life"));
+		Kit.Set(ads, "infoLabel", Kit.Label("AdInfo", contents));
+		Kit.Set(ads, "restNumLabel", Kit.Label("AdRest", contents));
+		Kit.Set(ads, "animationFilter", Kit.Obj("AdFilter", contents));
+		Kit.Button("AdHeartCloseButton", contents, "logo_close", info, "Close");
+		GameObject load;
+		Kit.Set(ads, "loadWindow", Kit.Window("AdLoadWindow", root, out load));
+		MessageWindow got = Kit.Window("AdGetWindow", root, out contents);
+		Kit.Set(ads, "getItemWindow", got);
+		Kit.Set(ads, "getItemSprite", Kit.Sprite("AdGetItem", contents, string.Empty));
+		Kit.Button("AdGetCloseButton", contents, "logo_ok", got, "Close");
 	}
 
 	static StageIcon Icon(string name, GameObject parent)

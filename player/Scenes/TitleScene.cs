@@ -22,6 +22,9 @@ public static class TitleScene
 
 		title.setting = BuildSetting(ui);
 		TitleExtras.Gifts(ui);
+		GameObject more = Kit.Obj<MoreButton2>("MoreButton", ui).gameObject;
+		more.AddComponent<BoxCollider>();
+		Kit.Sprite("MoreSprite", more, "logo_more");
 		TitleExtras.LoginBonus(ui);
 
 		GameObject quitContents;
