@@ -28,6 +28,18 @@ public class UILabel : UIWidget
 {
 	public string text = string.Empty;
 	public int lineWidth;
+
+	/// <summary>The printed size in units of the font size: about half a unit a character, one unit a line.</summary>
+	public Vector2 relativeSize
+	{
+		get
+		{
+			string[] lines = text.Split('\n');
+			int longest = 0;
+			foreach (string line in lines) longest = Mathf.Max(longest, line.Length);
+			return new Vector2(longest * 0.5f, lines.Length);
+		}
+	}
 	public bool supportEncoding = true;
 }
 

@@ -1,5 +1,6 @@
 // Stand-in for the Android device behind Unity's AndroidJavaClass and AndroidJavaObject: the Java
-// classes that the game calls are answered here. The phone's locale comes from LANG (default en_US).
+// classes that the game calls are answered here. The phone's locale comes from LANG (default en_US);
+// the user refuses the permissions named in BUBBLE_REFUSE (comma-separated) and grants the others.
 using System;
 using System.Collections.Generic;
 
@@ -22,7 +23,37 @@ namespace UnityEngine
 		internal static readonly Dictionary<string, Func<string, object[], object>> classes = new Dictionary<string, Func<string, object[], object>>
 		{
 			{ "java.util.Locale", (method, args) => method == "getDefault" ? new AndroidJavaObject(new Dictionary<string, object> { { "getCountry", Country }, { "getLanguage", Language } }) : null },
+			{ "com.obveza.runtimepermissions.RuntimePermissions", RequestPermissions },
 		};
+
+		/// <summary>The permissions the user refuses when asked.</summary>
+		public static readonly HashSet<string> refusedPermissions = new HashSet<string>(
+			(Environment.GetEnvironmentVariable("BUBBLE_REFUSE") ?? string.Empty).Split(new[] { ',' }, StringSplitOptions.RemoveEmptyEntries));
+		static readonly HashSet<string> granted = new HashSet<string>();
+
+		/// <summary>
+		/// requestPermissions(useDialog, objectName, title, message, button, permissions): asks the user
+		/// for those not granted yet, then answers the named object through its callback methods.
+		/// </summary>
+		static object RequestPermissions(string method, object[] args)
+		{
+			string target = (string)args[1];
+			string[] asked = (string[])args[5];
+			GameObject receiver = GameObject.Find(target);
+			if (asked.Length == 0) { receiver.SendMessage("OnNoPermissionsRoot"); return null; }
+			if (Array.TrueForAll(asked, granted.Contains)) { receiver.SendMessage("OnAlreadyPermissionsRoot"); return null; }
+			List<string> results = new List<string>();
+			foreach (string p in asked)
+			{
+				bool yes = !refusedPermissions.Contains(p) && !refusedPermissions.Contains(p.Replace("android.permission.", string.Empty));
+				if (yes) granted.Add(p);
+				results.Add(p + "," + (yes ? 0 : -1));
+			}
+			receiver.SendMessage("OnRequestPermissionsResultRoot", string.Join(";", results));
+			return null;
+		}
+
+		internal static void ResetPermissions() { granted.Clear(); }
 	}
 
 	public class AndroidJavaObject : IDisposable

@@ -33,6 +33,7 @@ namespace UnityEngine
 			PlayerPrefs.Reload();
 			Input.Reset();
 			iTween.Reset();
+			Device.ResetPermissions();
 		}
 
 		public static void RegisterScene(string name, Action builder) { scenes[name] = builder; }

@@ -32,6 +32,7 @@ namespace UnityEngine
 	public class ParticleSystem : Component
 	{
 		public bool isPlaying { get; private set; }
+		public bool isStopped { get { return !isPlaying; } }
 		public void Play() { isPlaying = true; }
 		public void Stop() { isPlaying = false; }
 	}
@@ -40,5 +41,36 @@ namespace UnityEngine
 	{
 		public string text = string.Empty;
 		public Color color = Color.white;
+	}
+}
+
+namespace UnityEngine
+{
+	public struct BoneWeight
+	{
+		public float weight0, weight1, weight2, weight3;
+		public int boneIndex0, boneIndex1, boneIndex2, boneIndex3;
+	}
+
+	public class Mesh : Object
+	{
+		public Vector3[] vertices = new Vector3[0];
+		public Vector3[] normals = new Vector3[0];
+		public Vector2[] uv = new Vector2[0];
+		public int[] triangles = new int[0];
+		public BoneWeight[] boneWeights = new BoneWeight[0];
+		public Matrix4x4[] bindposes = new Matrix4x4[0];
+	}
+
+	public class MeshFilter : Component
+	{
+		public Mesh mesh;
+		public Mesh sharedMesh { get { return mesh; } set { mesh = value; } }
+	}
+
+	public class SkinnedMeshRenderer : Renderer
+	{
+		public Mesh sharedMesh;
+		public Transform[] bones = new Transform[0];
 	}
 }
