@@ -152,6 +152,8 @@ public class Session
 			if (icon != null) lines.Add(path + " stage " + (icon.lockIcon.activeSelf && icon.lockIcon.transform.localScale.x > 0.01f ? "locked" : icon.starTotal > 0 ? "cleared, " + icon.starTotal + " stars" : "open"));
 			UISprite sprite = go.GetComponent<UISprite>();
 			if (sprite != null && sprite.enabled && sprite.alpha > 0f) lines.Add(path + " [" + sprite.spriteName + "]");
+			TextMesh mesh = go.GetComponent<TextMesh>();
+			if (mesh != null && mesh.text.Length > 0) lines.Add(path + " text \"" + mesh.text + "\"");
 			UILabel label = go.GetComponent<UILabel>();
 			if (label != null && label.enabled && label.text.Length > 0) lines.Add(path + " \"" + label.text + "\"");
 		}

@@ -83,6 +83,23 @@ public class BlockManager : MonoBehaviour
 	}
 
 	/// <summary>
+	/// Swaps the contents of two blocks: each takes the other's type and colour and slides in from
+	/// the other's cell.
+	/// </summary>
+	public void SwapBlocks(Block catchBlock, Block swapBlock)
+	{
+		catchBlockPrev = catchBlock;
+		swapBlockPrev = swapBlock;
+		int type = catchBlock.type, color = catchBlock.blockColor;
+		catchBlock.SetType(swapBlock.type);
+		catchBlock.ChangeBlockColor(swapBlock.blockColor);
+		swapBlock.SetType(type);
+		swapBlock.ChangeBlockColor(color);
+		catchBlock.SwapStart(swapBlock, true);
+		swapBlock.SwapStart(catchBlock, true);
+	}
+
+	/// <summary>
 	/// Releases the block at (x, y): the blocks above it drop one row and a new block is created at
 	/// the top of the column. Each moved block falls from where it was into its new cell.
 	/// </summary>

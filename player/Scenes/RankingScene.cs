@@ -30,6 +30,9 @@ public static class RankingScene
 		m.uiInput = Kit.Obj<UIInput>("NameInput", root);
 		m.uiInput.label = Kit.Label("NameLabel", m.uiInput.gameObject);
 		Kit.Button("SaveNameButton", root, "logo_ok", go, "SaveUserName");
+		InputName nameBoard = Kit.Obj<InputName>("NameBoard", root);
+		nameBoard.uiLabel = m.uiInput.label;
+		nameBoard.textMesh = Kit.Obj<TextMesh>("NameText", nameBoard.gameObject);
 		Kit.Button("BackButton", root, "back", go, "TouchBackButton");
 	}
 

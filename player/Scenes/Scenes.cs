@@ -14,5 +14,6 @@ public static class Scenes
 		Host.RegisterScene("Endless", StageScene.BuildEndless);
 		Host.RegisterScene("Ranking", RankingScene.Build);
 		Host.RegisterScene("EventRanking", EventRankingScene.Build);
+		Host.RegisterScene("Record", RecordScene.Build);
 	}
 }

@@ -19,6 +19,7 @@ public static class TitleScene
 		Kit.Button("StartButton", ui, "logo_start").nextSceneName = "ModeSelect";
 		Kit.Button("RankingButton", ui, "logo_ranking", title, "SetRankingToTitle").nextSceneName = "Ranking";
 		Kit.Button("SettingButton", ui, "setting", title, "OpenSetting");
+		Kit.Button("RecordButton", ui, "logo_record").nextSceneName = "Record";
 
 		title.setting = BuildSetting(ui);
 		TitleExtras.Gifts(ui);

@@ -9,6 +9,9 @@ namespace UnityEngine
 {
 	public static class Host
 	{
+		// Unity's runtime decodes Shift_JIS and the other code pages.
+		static Host() { System.Text.Encoding.RegisterProvider(System.Text.CodePagesEncodingProvider.Instance); }
+
 		static readonly List<GameObject> objects = new List<GameObject>();
 		static readonly Dictionary<string, Action> scenes = new Dictionary<string, Action>();
 		static readonly List<Object> toDestroy = new List<Object>();
@@ -30,6 +33,7 @@ namespace UnityEngine
 			dataPath = dataFolder;
 			System.IO.Directory.CreateDirectory(dataFolder);
 			Time.Reset();
+			Random.InitState(0);
 			PlayerPrefs.Reload();
 			Input.Reset();
 			iTween.Reset();
@@ -55,6 +59,8 @@ namespace UnityEngine
 			List<MonoBehaviour> held = new List<MonoBehaviour>(awaitingAwake);
 			awaitingAwake.Clear();
 			foreach (MonoBehaviour mb in held) Wake(mb);
+			// What removed itself in Awake (a second copy of a kept object) is gone before any Start.
+			FlushDestroy();
 			foreach (GameObject go in AllObjects()) Messages.SendToAll(go, "OnLevelWasLoaded", 0);
 		}
 
