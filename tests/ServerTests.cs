@@ -107,9 +107,13 @@ public class ServerTests
 		Assert.Equal("14 hours left", events.wednesdayButton.transform.Find("Date").GetComponent<UILabel>().text);
 		Assert.True(events.event1Button.activeSelf);
 		Assert.True(events.event1Button.GetComponent<BoxCollider>().enabled);
+		session.Tap("WednesdayButton");
+		Assert.Equal(WorldManager.Mode.Wednesday, WorldManager.worldMode);
+		Assert.Equal(WednesdayEventStageData.stageTotal, UnityEngine.Object.FindObjectOfType<StageSelectManager>().stageIconsAll.Count);
+		events = UnityEngine.Object.FindObjectOfType<EventWindow>();
 
 		GameServer.Server.clock = () => tuesday.AddDays(1);
-		session.Tap("EventCloseButton", "EventWorldButton");
+		session.Tap("EventWorldButton");
 		Assert.False(events.wednesdayButton.GetComponent<BoxCollider>().enabled);
 
 		session.Tap("Event1Button");

@@ -43,6 +43,26 @@ public class StageTests
 	}
 
 	[Fact]
+	public void J12_AShotBouncesOffAWallAndStillLands()
+	{
+		Session session = Play.Stage(6);
+		int before = Bubbles.bubbles.Cast<Bubble>().Count(b => b.gameObject.activeSelf);
+		session.Do("touch 630 420");
+		session.Do("release 630 420");
+		bool bounced = false;
+		for (int i = 0; i < 120 && Bubbles.nextBubble.status == Bubble.Status.Shot; i++)
+		{
+			Host.Frame();
+			bounced |= Bubbles.nextBubble.posMoveX < 0f;
+		}
+		Host.Run(1f);
+		Assert.True(bounced);
+		Assert.Equal(Bubble.Status.Wait, Bubbles.nextBubble.status);
+		Assert.Equal(StageData.Get(5, StageData.DataOffset.TouchTotal), (Stage.restTouch + 1).ToString());
+		Assert.NotEqual(before, Bubbles.bubbles.Cast<Bubble>().Count(b => b.gameObject.activeSelf));
+	}
+
+	[Fact]
 	public void J13_ThreeOfAColourPopAndCutBubblesFall()
 	{
 		Session session = Play.Stage(1);

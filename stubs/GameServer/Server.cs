@@ -212,13 +212,18 @@ namespace GameServer
 			return new { dt_y = now.ToString("yyyy"), dt_M = now.ToString("MM"), dt_d = now.ToString("dd"), dt_h = now.ToString("HH"), dt_m = now.ToString("mm"), dt_s = now.ToString("ss") };
 		}
 
-		/// <summary>The seed's event, placed around today by its day offsets, in the "MM-dd HH:mm" form the game reads.</summary>
+		/// <summary>
+		/// The seed's event, placed around today by its day offsets and kept within this year (the
+		/// dates carry no year), in the "MM-dd HH:mm" form the game reads.
+		/// </summary>
 		static JObject CurrentEvent()
 		{
 			JObject e = (JObject)Seed["event"]["info"].DeepClone();
 			DateTime today = clock().Date;
-			string start = today.AddDays((int)Seed["event"]["startDay"]).ToString("MM-dd HH:mm");
-			string end = today.AddDays((int)Seed["event"]["endDay"]).AddHours(23).ToString("MM-dd HH:mm");
+			DateTime first = new DateTime(today.Year, 1, 1), last = new DateTime(today.Year, 12, 31);
+			DateTime startDay = today.AddDays((int)Seed["event"]["startDay"]), endDay = today.AddDays((int)Seed["event"]["endDay"]);
+			string start = (startDay < first ? first : startDay).ToString("MM-dd HH:mm");
+			string end = (endDay > last ? last : endDay).AddHours(23).ToString("MM-dd HH:mm");
 			e["eventStartDatetime"] = e["ttlStartDatetime"] = start;
 			e["eventEndDatetime"] = e["ttlEndDatetime"] = end;
 			return e;
