@@ -17,8 +17,10 @@ static class Play
 {
 	public static string NewFolder()
 	{
-		// Each test's server state lies beside its device folder, in game-server, on today's clock.
+		// Each test's server state lies beside its device folder, in game-server, on today's clock,
+		// and the phone speaks English in the United States whatever the machine's locale.
 		GameServer.Server.clock = () => DateTime.Now;
+		Environment.SetEnvironmentVariable("LANG", "en_US.UTF-8");
 		return Path.Combine(Path.GetTempPath(), "bubble-tests", Guid.NewGuid().ToString("N"), "device");
 	}
 
