@@ -243,18 +243,7 @@ public class MainManager : MonoBehaviour
 	/// </summary>
 	public void AllSpriteTranslationJapanese()
 	{
-		if (!GetLanguageIsJapanese(true))
-		{
-			AllSpriteTranslationEnglish();
-			return;
-		}
-		foreach (UISprite sprite in AllSprites())
-		{
-			if (sprite.spriteName.StartsWith(translatedSpritePrefix) && !sprite.spriteName.EndsWith(jpSuffix))
-			{
-				sprite.spriteName += jpSuffix;
-			}
-		}
+		TranslateButtonSprites();
 	}
 
 	/// <summary>
@@ -262,14 +251,28 @@ public class MainManager : MonoBehaviour
 	/// </summary>
 	public void AllSpriteTranslationEnglish()
 	{
-		if (GetLanguageIsJapanese(true))
-		{
-			AllSpriteTranslationJapanese();
-			return;
-		}
+		TranslateButtonSprites();
+	}
+
+	/// <summary>
+	/// Gives each button sprite the name of the button language: with jpSuffix for Japanese,
+	/// without it for English.
+	/// </summary>
+	void TranslateButtonSprites()
+	{
+		bool japanese = GetLanguageIsJapanese(true);
 		foreach (UISprite sprite in AllSprites())
 		{
-			if (sprite.spriteName.StartsWith(translatedSpritePrefix) && sprite.spriteName.EndsWith(jpSuffix))
+			if (!sprite.spriteName.StartsWith(translatedSpritePrefix))
+			{
+				continue;
+			}
+			bool translated = sprite.spriteName.EndsWith(jpSuffix);
+			if (japanese && !translated)
+			{
+				sprite.spriteName += jpSuffix;
+			}
+			else if (!japanese && translated)
 			{
 				sprite.spriteName = sprite.spriteName.Substring(0, sprite.spriteName.Length - jpSuffix.Length);
 			}

@@ -83,7 +83,15 @@ namespace UnityEngine
 			if (mb.destroyed || mb.awoken || !mb.gameObject.activeInHierarchy) return;
 			mb.awoken = true;
 			Messages.Invoke(mb, "Awake", null);
-			if (mb.enabled && !mb.destroyed && mb.gameObject.activeInHierarchy) { mb.enabledCalled = true; Messages.Invoke(mb, "OnEnable", null); }
+			if (!mb.destroyed && mb.gameObject.activeInHierarchy) SetEnabledState(mb, mb.enabled);
+		}
+
+		/// <summary>Sends OnEnable or OnDisable when the behaviour's enabled state, as last told, changes.</summary>
+		static void SetEnabledState(MonoBehaviour mb, bool on)
+		{
+			if (mb.enabledCalled == on) return;
+			mb.enabledCalled = on;
+			Messages.Invoke(mb, on ? "OnEnable" : "OnDisable", null);
 		}
 
 		internal static void ActiveChanged(GameObject go, bool was)
@@ -96,11 +104,11 @@ namespace UnityEngine
 				if (now)
 				{
 					if (!mb.awoken) Wake(mb);
-					else if (mb.enabled && !mb.enabledCalled) { mb.enabledCalled = true; Messages.Invoke(mb, "OnEnable", null); }
+					else SetEnabledState(mb, mb.enabled);
 				}
 				else
 				{
-					if (mb.enabledCalled) { mb.enabledCalled = false; Messages.Invoke(mb, "OnDisable", null); }
+					SetEnabledState(mb, false);
 					foreach (Coroutine co in mb.coroutines) co.done = true;
 				}
 			}
@@ -110,8 +118,7 @@ namespace UnityEngine
 		{
 			MonoBehaviour mb = b as MonoBehaviour;
 			if (mb == null || !mb.awoken || !mb.gameObject.activeInHierarchy) return;
-			if (mb.enabled && !mb.enabledCalled) { mb.enabledCalled = true; Messages.Invoke(mb, "OnEnable", null); }
-			else if (!mb.enabled && mb.enabledCalled) { mb.enabledCalled = false; Messages.Invoke(mb, "OnDisable", null); }
+			SetEnabledState(mb, mb.enabled);
 		}
 
 		static IEnumerable<MonoBehaviour> Behaviours(GameObject go)
@@ -149,7 +156,7 @@ namespace UnityEngine
 			MonoBehaviour mb = obj as MonoBehaviour;
 			if (mb != null)
 			{
-				if (mb.enabledCalled) { mb.enabledCalled = false; Messages.Invoke(mb, "OnDisable", null); }
+				SetEnabledState(mb, false);
 				if (mb.awoken) Messages.Invoke(mb, "OnDestroy", null);
 				foreach (Coroutine co in mb.coroutines) co.done = true;
 			}

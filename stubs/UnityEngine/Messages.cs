@@ -50,15 +50,7 @@ namespace UnityEngine
 
 		internal static void Send(GameObject go, string name, object value, SendMessageOptions options)
 		{
-			bool any = false;
-			if (go.activeInHierarchy)
-				foreach (MonoBehaviour mb in go.components.OfType<MonoBehaviour>().ToList())
-				{
-					if (mb.destroyed) continue;
-					Call(mb, name, value, out bool found);
-					any |= found;
-				}
-			if (!any && options == SendMessageOptions.RequireReceiver)
+			if (!Deliver(go, name, value) && options == SendMessageOptions.RequireReceiver)
 				Debug.LogError("SendMessage " + name + " has no receiver!");
 		}
 
@@ -73,13 +65,22 @@ namespace UnityEngine
 		static void Visit(GameObject go, string name, object value, ref bool any)
 		{
 			if (!go.activeInHierarchy) return;
+			any |= Deliver(go, name, value);
+			foreach (Transform c in go.transform) Visit(c.gameObject, name, value, ref any);
+		}
+
+		/// <summary>Calls the named method on every behaviour of an active object; true when one has it.</summary>
+		static bool Deliver(GameObject go, string name, object value)
+		{
+			bool any = false;
+			if (!go.activeInHierarchy) return false;
 			foreach (MonoBehaviour mb in go.components.OfType<MonoBehaviour>().ToList())
 			{
 				if (mb.destroyed) continue;
 				Call(mb, name, value, out bool found);
 				any |= found;
 			}
-			foreach (Transform c in go.transform) Visit(c.gameObject, name, value, ref any);
+			return any;
 		}
 
 		internal static void SendToAll(GameObject go, string name, object value)
