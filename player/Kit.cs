@@ -1,5 +1,3 @@
-using System;
-using System.Collections.Generic;
 using System.Reflection;
 using UnityEngine;
 
@@ -111,31 +109,5 @@ public static class Kit
 		SceneManager scene = Obj<SceneManager>("SceneManager");
 		scene.loadManager = load;
 		load.scene = scene;
-	}
-
-	/// <summary>Gives each public object field left empty a child of its own, named after the field.</summary>
-	public static void FillEmpty(Component component, int depth = 0)
-	{
-		foreach (FieldInfo field in component.GetType().GetFields(BindingFlags.Instance | BindingFlags.Public))
-		{
-			if (field.GetValue(component) as UnityEngine.Object != null) continue;
-			Type type = field.FieldType;
-			if (type == typeof(GameObject))
-			{
-				field.SetValue(component, Obj(field.Name, component.gameObject));
-			}
-			else if (typeof(Component).IsAssignableFrom(type) && !type.IsAbstract && type != typeof(Transform))
-			{
-				Component child = Obj(field.Name, component.gameObject).AddComponent(type);
-				if (type == typeof(MessageWindow))
-				{
-					MessageWindow window = (MessageWindow)child;
-					window.window = child.gameObject.AddComponent<Window>();
-					window.window.openCloseTime = 0.2f;
-				}
-				field.SetValue(component, child);
-				if (depth < 2 && type.Assembly == typeof(MainManager).Assembly) FillEmpty(child, depth + 1);
-			}
-		}
 	}
 }

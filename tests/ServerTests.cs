@@ -6,11 +6,6 @@ using Xunit;
 
 public class ServerTests
 {
-	static List<string> Rows(string under)
-	{
-		return Session.Screen(under).Where(l => l.EndsWith("/Point\"") == false && l.Contains("(Clone)/")).ToList();
-	}
-
 	static string[] Names(string listPath)
 	{
 		return Host.AllObjects().Where(g => g.name.EndsWith("(Clone)") && g.activeInHierarchy && Session.Path(g.transform).StartsWith(listPath))

@@ -11,23 +11,18 @@ public class UIWidget : MonoBehaviour
 	public int width = 100;
 	public int height = 100;
 	public float alpha { get { return color.a; } set { color.a = value; } }
-	public void MarkAsChanged() { }
 }
 
-public class UIAtlas : MonoBehaviour { }
 
 public class UISprite : UIWidget
 {
 	public string spriteName = string.Empty;
-	public UIAtlas atlas;
 	public float fillAmount = 1f;
-	public void MakePixelPerfect() { }
 }
 
 public class UILabel : UIWidget
 {
 	public string text = string.Empty;
-	public int lineWidth;
 
 	/// <summary>The printed size in units of the font size: about half a unit a character, one unit a line.</summary>
 	public Vector2 relativeSize
@@ -40,7 +35,6 @@ public class UILabel : UIWidget
 			return new Vector2(longest * 0.5f, lines.Length);
 		}
 	}
-	public bool supportEncoding = true;
 }
 
 public class UIPanel : MonoBehaviour
@@ -54,7 +48,6 @@ public class UIPanel : MonoBehaviour
 public class UIInput : MonoBehaviour
 {
 	public UILabel label;
-	public string defaultText = string.Empty;
 	public string text { get { return label != null ? label.text : value; } set { if (label != null) label.text = value; this.value = value; } }
 	public string value = string.Empty;
 }
@@ -63,20 +56,11 @@ public static class NGUITools
 {
 	public static void Broadcast(string funcName) { foreach (GameObject go in Host.AllObjects()) if (go.transform.parent == null) go.BroadcastMessage(funcName, SendMessageOptions.DontRequireReceiver); }
 	public static void Broadcast(string funcName, object param) { foreach (GameObject go in Host.AllObjects()) if (go.transform.parent == null) go.BroadcastMessage(funcName, param, SendMessageOptions.DontRequireReceiver); }
-	public static void SetActive(GameObject go, bool state) { go.SetActive(state); }
-	public static GameObject AddChild(GameObject parent)
-	{
-		GameObject go = new GameObject("GameObject");
-		go.transform.SetParent(parent.transform, false);
-		go.layer = parent.layer;
-		return go;
-	}
 }
 
 public class SpringPanel : MonoBehaviour
 {
 	public Vector3 target;
-	public float strength = 10f;
 }
 
 /// <summary>NGUI's tweens: run from "from" to "to" over duration once played, then call callWhenFinished on eventReceiver.</summary>

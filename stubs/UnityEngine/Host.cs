@@ -41,7 +41,6 @@ namespace UnityEngine
 		}
 
 		public static void RegisterScene(string name, Action builder) { scenes[name] = builder; }
-		public static bool HasScene(string name) { return scenes.ContainsKey(name); }
 
 		internal static void Register(GameObject go) { objects.Add(go); }
 		public static IEnumerable<GameObject> AllObjects() { return objects.Where(o => !o.destroyed).ToList(); }
@@ -237,7 +236,6 @@ namespace UnityEngine
 		object waiting;
 
 		internal Coroutine(MonoBehaviour owner, IEnumerator routine) { this.owner = owner; if (routine != null) stack.Push(routine); else done = true; }
-		internal bool Holds(IEnumerator e) { return stack.Contains(e); }
 
 		internal void Step()
 		{

@@ -5,15 +5,12 @@ using System.Collections.Generic;
 namespace UnityEngine
 {
 	public enum TouchPhase { Began, Moved, Stationary, Ended, Canceled }
-	public enum KeyCode { None, Escape, Space, Return }
 
 	public struct Touch
 	{
-		public int fingerId;
 		public Vector2 position;
 		public Vector2 deltaPosition;
 		public TouchPhase phase;
-		public int tapCount;
 	}
 
 	public static class Input
@@ -21,14 +18,13 @@ namespace UnityEngine
 		static Touch? touch;
 		static bool down, up, held;
 		public static Vector3 mousePosition;
-		public static bool multiTouchEnabled;
 
 		/// <summary>Feeds a touch for the coming frame: Began, Moved or Ended at screen point (x, y).</summary>
 		public static void Feed(TouchPhase phase, float x, float y)
 		{
 			Vector2 p = new Vector2(x, y);
 			Vector2 delta = touch.HasValue ? p - touch.Value.position : Vector2.zero;
-			touch = new Touch { position = p, deltaPosition = delta, phase = phase, tapCount = 1 };
+			touch = new Touch { position = p, deltaPosition = delta, phase = phase };
 			mousePosition = new Vector3(x, y, 0);
 			if (phase == TouchPhase.Began) { down = true; held = true; }
 			if (phase == TouchPhase.Ended) { up = true; held = false; }
@@ -51,23 +47,15 @@ namespace UnityEngine
 
 		public static int touchCount { get { return touch.HasValue ? 1 : 0; } }
 		public static Touch GetTouch(int index) { return touch.Value; }
-		public static Touch[] touches { get { return touch.HasValue ? new[] { touch.Value } : new Touch[0]; } }
 		public static bool GetMouseButtonDown(int button) { return button == 0 && down; }
 		public static bool GetMouseButtonUp(int button) { return button == 0 && up; }
 		public static bool GetMouseButton(int button) { return button == 0 && (held || up); }
-		public static bool GetKeyDown(KeyCode key) { return false; }
-		public static bool GetKey(KeyCode key) { return false; }
 	}
 
 	public class Camera : Behaviour
 	{
 		static readonly List<Camera> all = new List<Camera>();
 		public float orthographicSize = 5f;
-		public bool orthographic = true;
-		public float depth;
-		public float fieldOfView = 60f;
-		public Color backgroundColor;
-		public int cullingMask = -1;
 
 		public Camera() { all.Add(this); }
 		public static Camera main
@@ -86,29 +74,14 @@ namespace UnityEngine
 			Vector3 c = transform.position;
 			return new Vector3(c.x + (p.x - Screen.width / 2f) * unit, c.y + (p.y - Screen.height / 2f) * unit, c.z + p.z);
 		}
-		public Vector3 WorldToScreenPoint(Vector3 w)
-		{
-			float unit = orthographicSize * 2f / Screen.height;
-			Vector3 c = transform.position;
-			return new Vector3((w.x - c.x) / unit + Screen.width / 2f, (w.y - c.y) / unit + Screen.height / 2f, w.z - c.z);
-		}
-		public Ray ScreenPointToRay(Vector3 p) { Vector3 w = ScreenToWorldPoint(p); return new Ray(new Vector3(w.x, w.y, transform.position.z), Vector3.forward); }
 	}
 
-	public class AudioClip : Object { }
 
 	public class AudioSource : Behaviour
 	{
-		public AudioClip clip;
 		public bool loop;
-		public bool playOnAwake = true;
-		public float volume = 1f;
-		public bool mute;
 		public bool isPlaying { get; private set; }
 		public void Play() { isPlaying = true; }
 		public void Stop() { isPlaying = false; }
-		public void Pause() { isPlaying = false; }
-		public void PlayOneShot(AudioClip clip) { }
-		public void PlayOneShot(AudioClip clip, float volume) { }
 	}
 }

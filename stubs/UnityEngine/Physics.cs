@@ -82,9 +82,7 @@ namespace UnityEngine
 
 	public class Rigidbody : Component
 	{
-		public bool isKinematic;
 		public bool useGravity = true;
-		public Vector3 velocity;
 	}
 
 	public struct RaycastHit
@@ -93,15 +91,12 @@ namespace UnityEngine
 		public Vector3 normal;
 		public float distance;
 		public Collider collider;
-		public Transform transform { get { return collider != null ? collider.transform : null; } }
 	}
 
 	public static class LayerMask
 	{
 		static readonly string[] names = { "Default", "TransparentFX", "Ignore Raycast", "", "Water", "UI", "", "", "Bubble", "FallBubble", "RayBubble", "NextBubble", "TargetBubble", "Wall" };
 		public static int NameToLayer(string name) { return System.Array.IndexOf(names, name); }
-		public static string LayerToName(int layer) { return layer >= 0 && layer < names.Length ? names[layer] : string.Empty; }
-		public static int GetMask(params string[] layers) { int m = 0; foreach (string l in layers) { int i = NameToLayer(l); if (i >= 0) m |= 1 << i; } return m; }
 	}
 
 	public static class Physics
@@ -112,19 +107,11 @@ namespace UnityEngine
 		{
 			return Cast(ray, 0f, out hit, maxDistance, layerMask);
 		}
-		public static bool Raycast(Ray ray, out RaycastHit hit, float maxDistance) { return Raycast(ray, out hit, maxDistance, DefaultRaycastLayers); }
-		public static bool Raycast(Ray ray, out RaycastHit hit) { return Raycast(ray, out hit, float.PositiveInfinity, DefaultRaycastLayers); }
-		public static bool Raycast(Vector3 origin, Vector3 direction, float maxDistance, int layerMask)
-		{
-			RaycastHit hit;
-			return Raycast(new Ray(origin, direction), out hit, maxDistance, layerMask);
-		}
 
 		public static bool SphereCast(Ray ray, float radius, out RaycastHit hit, float maxDistance, int layerMask)
 		{
 			return Cast(ray, radius, out hit, maxDistance, layerMask);
 		}
-		public static bool SphereCast(Ray ray, float radius, out RaycastHit hit, float maxDistance) { return SphereCast(ray, radius, out hit, maxDistance, DefaultRaycastLayers); }
 
 		static bool Cast(Ray ray, float radius, out RaycastHit hit, float maxDistance, int layerMask)
 		{

@@ -14,10 +14,8 @@ namespace UnityEngine
 		public static float timeScale = 1f;
 		public static float time { get { return frames * frameStep; } }
 		public static float deltaTime { get { return frameStep * timeScale; } }
-		public static float unscaledDeltaTime { get { return frameStep; } }
 		public static float smoothDeltaTime { get { return deltaTime; } }
 		public static float realtimeSinceStartup { get { return frames * frameStep; } }
-		public static float timeSinceLevelLoad { get { return time; } }
 		public static int frameCount { get { return frames; } }
 		internal static void Advance() { frames++; }
 		internal static void Reset() { frames = 0; timeScale = 1f; }
@@ -30,26 +28,19 @@ namespace UnityEngine
 		public static bool quiet;
 		public static void Log(object message) { if (!quiet) sink(Convert.ToString(message)); }
 		public static void Log(object message, Object context) { Log(message); }
-		public static void LogWarning(object message) { Log(message); }
 		public static void LogError(object message) { sink("ERROR: " + message); }
 		public static void LogException(Exception e) { sink("EXCEPTION: " + e); }
-		public static void DrawLine(Vector3 a, Vector3 b, Color c) { }
-		public static void DrawRay(Vector3 a, Vector3 b, Color c) { }
 	}
 
-	public enum RuntimePlatform { WindowsEditor, OSXEditor, Android, IPhonePlayer, LinuxPlayer }
 	public enum SystemLanguage { English, Japanese, Unknown }
 
 	public static class Application
 	{
 		public static bool isEditor { get { return false; } }
-		public static RuntimePlatform platform { get { return RuntimePlatform.Android; } }
 		public static string persistentDataPath { get { return Host.dataPath; } }
 		public static string dataPath { get { return Host.dataPath; } }
-		public static string temporaryCachePath { get { return Host.dataPath; } }
 		public static string loadedLevelName { get { return Host.loadedScene; } }
 		public static bool isPlaying { get { return true; } }
-		public static int targetFrameRate = 60;
 		public static SystemLanguage systemLanguage
 		{
 			get { return Device.Language == "ja" ? SystemLanguage.Japanese : SystemLanguage.English; }
@@ -75,13 +66,9 @@ namespace UnityEngine
 
 		public static void Save() { File.WriteAllText(FilePath, JsonConvert.SerializeObject(values, Formatting.Indented)); }
 		public static bool HasKey(string key) { return values.ContainsKey(key); }
-		public static void DeleteKey(string key) { values.Remove(key); Save(); }
-		public static void DeleteAll() { values.Clear(); Save(); }
 		public static void SetInt(string key, int value) { values[key] = (long)value; Save(); }
-		public static void SetFloat(string key, float value) { values[key] = (double)value; Save(); }
 		public static void SetString(string key, string value) { values[key] = value; Save(); }
 		public static int GetInt(string key, int defaultValue = 0) { object v; return values.TryGetValue(key, out v) && v is long ? (int)(long)v : defaultValue; }
-		public static float GetFloat(string key, float defaultValue = 0) { object v; return values.TryGetValue(key, out v) && v is double ? (float)(double)v : defaultValue; }
 		public static string GetString(string key, string defaultValue = "") { object v; return values.TryGetValue(key, out v) && v is string ? (string)v : defaultValue; }
 	}
 
@@ -89,17 +76,14 @@ namespace UnityEngine
 	{
 		static System.Random rng = new System.Random(0);
 		public static void InitState(int seed) { rng = new System.Random(seed); }
-		public static int seed { set { InitState(value); } }
 		public static int Range(int min, int max) { return max <= min ? min : rng.Next(min, max); }
 		public static float Range(float min, float max) { return min + (float)rng.NextDouble() * (max - min); }
-		public static float value { get { return (float)rng.NextDouble(); } }
 	}
 
 	public static class Screen
 	{
 		public static int width = 640;
 		public static int height = 1136;
-		public static bool sleepTimeout;
 	}
 
 	public static class SystemInfo
@@ -119,9 +103,8 @@ namespace UnityEngine
 
 	public static class Handheld
 	{
-		public static bool activityIndicator;
-		public static void StartActivityIndicator() { activityIndicator = true; }
-		public static void StopActivityIndicator() { activityIndicator = false; }
+		public static void StartActivityIndicator() { }
+		public static void StopActivityIndicator() { }
 	}
 
 	[AttributeUsage(AttributeTargets.Field)] public sealed class SerializeField : Attribute { }

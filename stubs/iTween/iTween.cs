@@ -8,7 +8,6 @@ using UnityEngine;
 public class iTween
 {
 	public enum EaseType { linear, easeInOutCubic, easeInBack, easeOutBounce, easeInQuad, easeOutQuad, easeInOutQuad, spring, punch }
-	public enum LoopType { none, loop, pingPong }
 
 	enum Kind { Move, Scale, Rotate }
 
@@ -35,7 +34,6 @@ public class iTween
 	public static void RotateTo(GameObject target, Hashtable args) { Begin(target, Kind.Rotate, args, false); }
 
 	public static void Stop(GameObject target) { running.RemoveAll(t => t.target == target); }
-	public static int Count(GameObject target) { return running.FindAll(t => t.target == target).Count; }
 
 	static float Number(object v) { return Convert.ToSingle(v); }
 
