@@ -54,10 +54,12 @@ public static class Kit
 		touch.sendObjects.Add(new TouchMessage.SendObject { sendObject = target, methodName = method, stringParam = param });
 	}
 
-	/// <summary>A window: Window scales it open and shows its contents; MessageWindow drives it.</summary>
-	public static MessageWindow Window(string name, GameObject parent, out GameObject contents, string contentsName = "Contents")
+	/// <summary>A window: Window scales it open and shows its contents; MessageWindow drives it. One that covers
+	/// the screen has a full-screen collider behind its contents, which catches the touches that miss them.</summary>
+	public static MessageWindow Window(string name, GameObject parent, out GameObject contents, string contentsName = "Contents", bool covers = true)
 	{
 		GameObject go = Obj(name, parent);
+		if (covers) Cover(go);
 		Window window = go.AddComponent<Window>();
 		window.openCloseTime = 0.2f;
 		contents = Obj(contentsName, go);
@@ -66,6 +68,12 @@ public static class Kit
 		message.window = window;
 		message.label = Label("Message", contents);
 		return message;
+	}
+
+	/// <summary>The full-screen collider of a window that covers the screen.</summary>
+	public static void Cover(GameObject window)
+	{
+		window.AddComponent<BoxCollider>().size = new Vector3(UnityEngine.Screen.width, UnityEngine.Screen.height, 1f);
 	}
 
 	/// <summary>NGUI's root: one local unit is one pixel of the 1136-pixel-high screen, as the camera maps touches.</summary>

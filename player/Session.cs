@@ -19,6 +19,8 @@ public class Session
 	{
 		Debug.sink = line => { log.Add(line); if (Echo) Console.WriteLine(line); };
 		Host.Reset(dataFolder);
+		covering.Clear();
+		Host.frameEnded = TrackWindows;
 		Scenes.Register();
 		Host.LoadSceneNow("Title");
 		Host.Run(StartSeconds);
@@ -66,8 +68,15 @@ public class Session
 				return new List<string> { "commands: tap NAME, type NAME TEXT, touch X Y, move X Y, release X Y, wait SECONDS, show [NAME], quit" };
 		}
 		List<string> after = Screen(null);
-		List<string> changes = before.Except(after).Select(s => "- " + s).Concat(after.Except(before).Select(s => "+ " + s)).ToList();
-		return changes;
+		return Minus(before, after).Select(s => "- " + s).Concat(Minus(after, before).Select(s => "+ " + s)).ToList();
+	}
+
+	/// <summary>The lines of a less those of b, each line of b taking away one occurrence.</summary>
+	static List<string> Minus(List<string> a, List<string> b)
+	{
+		List<string> rest = new List<string>(a);
+		foreach (string line in b) rest.Remove(line);
+		return rest;
 	}
 
 	static void Touch(TouchPhase phase, string arg)
@@ -77,19 +86,50 @@ public class Session
 		Host.Frame();
 	}
 
-	/// <summary>The visible object named so (or whose path ends so) that takes clicks: active, outside closed windows, collider enabled.</summary>
+	/// <summary>The windows that cover the screen, in the order they opened: the last is on top.</summary>
+	static readonly List<Window> covering = new List<Window>();
+
+	/// <summary>Whether a window covers the screen now: open, with the full-screen collider that catches touches behind it.</summary>
+	static bool Covers(Window window)
+	{
+		Collider filter = window.GetComponent<Collider>();
+		return filter != null && filter.enabled && Visible(window.transform);
+	}
+
+	/// <summary>Keeps the covering windows in their order of opening, after every frame.</summary>
+	static void TrackWindows()
+	{
+		covering.RemoveAll(w => w == null || !Covers(w));
+		foreach (GameObject go in Host.AllObjects())
+		{
+			Window window = go.GetComponent<Window>();
+			if (window != null && !covering.Contains(window) && Covers(window)) covering.Add(window);
+		}
+	}
+
+	/// <summary>The visible object named so (or whose path ends so) that a touch reaches: active, outside closed windows,
+	/// with an enabled collider, and inside the covering window on top while one is open.</summary>
 	public static GameObject Find(string name)
 	{
+		TrackWindows();
+		Transform top = covering.Count > 0 ? covering[covering.Count - 1].transform : null;
 		foreach (GameObject go in Host.AllObjects())
 		{
 			string path = Path(go.transform);
 			if (go.name != name && !path.EndsWith("/" + name)) continue;
 			if (!Visible(go.transform)) continue;
 			Collider collider = go.GetComponent<Collider>();
-			if (collider != null && !collider.enabled) continue;
+			if (collider == null || !collider.enabled) continue;
+			if (top != null && !Inside(go.transform, top)) continue;
 			return go;
 		}
 		return null;
+	}
+
+	static bool Inside(Transform t, Transform window)
+	{
+		for (; t != null; t = t.parent) if (t == window) return true;
+		return false;
 	}
 
 	public static string Path(Transform t)
@@ -130,6 +170,12 @@ public class Session
 		return lines;
 	}
 
+	/// <summary>The widget's alpha when it is partly see-through.</summary>
+	static string Alpha(UIWidget widget)
+	{
+		return widget.alpha < 1f ? " alpha " + Math.Round(widget.alpha, 2).ToString(CultureInfo.InvariantCulture) : string.Empty;
+	}
+
 	static string Round(Vector3 v) { return "(" + Mathf.RoundToInt(v.x) + ", " + Mathf.RoundToInt(v.y) + ")"; }
 
 	/// <summary>The scene, the bgm, the open windows and the visible sprites and labels (under the object named so).</summary>
@@ -151,11 +197,11 @@ public class Session
 			StageIcon icon = go.GetComponent<StageIcon>();
 			if (icon != null) lines.Add(path + " stage " + (icon.lockIcon.activeSelf && icon.lockIcon.transform.localScale.x > 0.01f ? "locked" : icon.starTotal > 0 ? "cleared, " + icon.starTotal + " stars" : "open"));
 			UISprite sprite = go.GetComponent<UISprite>();
-			if (sprite != null && sprite.enabled && sprite.alpha > 0f) lines.Add(path + " [" + sprite.spriteName + "]");
+			if (sprite != null && sprite.enabled && sprite.alpha > 0f) lines.Add(path + " [" + sprite.spriteName + "]" + Alpha(sprite));
 			TextMesh mesh = go.GetComponent<TextMesh>();
 			if (mesh != null && mesh.text.Length > 0) lines.Add(path + " text \"" + mesh.text + "\"");
 			UILabel label = go.GetComponent<UILabel>();
-			if (label != null && label.enabled && label.text.Length > 0) lines.Add(path + " \"" + label.text + "\"");
+			if (label != null && label.enabled && label.alpha > 0f && label.text.Length > 0) lines.Add(path + " \"" + label.text + "\"" + Alpha(label));
 		}
 		return lines;
 	}

@@ -45,4 +45,16 @@ public class EngineTests
 		holder.SendMessage("Hear", "two", SendMessageOptions.DontRequireReceiver);
 		Assert.Equal(new[] { "one", "ping" }, holder.heard);
 	}
+
+	[Fact]
+	public void ATapReachesNeitherAHiddenButtonNorOneUnderTheWindowOnTop()
+	{
+		Session session = Play.StageSelect();
+		Assert.Equal(new List<string> { "no button named Unity Ads Button on screen" }, session.Do("tap Unity Ads Button"));
+		session.Tap("ShopButton", "ShopBombBubbleButton");
+		Assert.Equal(new List<string> { "no button named ShopCloseButton on screen" }, session.Do("tap ShopCloseButton"));
+		Assert.Equal(new List<string> { "no button named BackButton on screen" }, session.Do("tap BackButton"));
+		session.Tap("BuyDiamondCloseButton", "ShopCloseButton", "BackButton");
+		Assert.Equal("ModeSelect", Application.loadedLevelName);
+	}
 }

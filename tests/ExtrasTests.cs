@@ -18,7 +18,7 @@ public class ExtrasTests
 		SaveData.instance.data.playTime = 3725;
 		SaveData.instance.data.loginTotal = 4;
 		SaveData.instance.data.stageStars.AddRange(new[] { 3, 2, 1 });
-		session.Tap("RecordButton");
+		session.Tap("LoginBonusCloseButton", "RecordButton");
 		Dictionary<string, string> records = Rows<RecordIndex>(r => r.titleText.text, r => r.valueText.text);
 		Assert.StartsWith("01:02:", records["Play time"]);
 		Assert.Equal("4", records["Logins"]);

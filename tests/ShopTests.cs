@@ -148,10 +148,10 @@ public class ShopTests
 	{
 		Session session = Play.Fresh();
 		Assert.Contains("AppLovin: SDK started", session.log);
-		session.Tap("MoreButton");
+		session.Tap("LoginBonusCloseButton", "MoreButton");
 		Assert.Equal("https://apps.example/more-games", Application.openedUrls.Last());
 		BannerManager banner = BannerManager.instance;
-		session.Tap("LoginBonusCloseButton", "StartButton");
+		session.Tap("StartButton");
 		Assert.Same(banner, BannerManager.instance);
 		Assert.True(banner.gameObject.activeInHierarchy);
 		Assert.Single(UnityEngine.Object.FindObjectsOfType(typeof(BannerManager)));

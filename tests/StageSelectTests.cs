@@ -101,14 +101,19 @@ public class StageSelectTests
 	}
 
 	[Fact]
-	public void J8_NoLivesOpensTheBuyWindow()
+	public void J8_NoLivesOpensTheBuyWindowAndTheLifeBoughtIsGiven()
 	{
 		Session session = Play.StageSelect();
 		SaveData.instance.data.chancePoint = 0;
+		SaveData.instance.data.diamondPoint = 1;
 		session.Tap("001", "PlayButton");
 		Assert.Equal("StageSelect000", Application.loadedLevelName);
 		Assert.True(Play.Find<MessageWindow>("UI Root/BuyDiamondWindow").openFlag);
 		Assert.Equal("x1", Play.Find<UILabel>("UI Root/BuyDiamondWindow/Contents/Price").text);
+		session.Tap("BuyDiamondOkButton");
+		Assert.Equal(5, SaveData.instance.data.chancePoint);
+		Assert.Equal(0, SaveData.instance.data.diamondPoint);
+		Assert.Equal("x5", Select.restLifeText.text);
 	}
 
 	[Fact]

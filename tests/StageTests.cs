@@ -190,12 +190,15 @@ public class StageTests
 	}
 
 	[Fact]
-	public void J17_StarBubbleWithoutAnyOpensTheDiamondWindow()
+	public void J17_StarBubbleWithoutAnyOpensTheDiamondWindowThatBuysThree()
 	{
 		Session session = Play.Stage(1);
+		SaveData.instance.data.diamondPoint = 2;
 		session.Tap("StarBubbleButton", "UseStarBubbleButton");
 		Assert.True(Play.Find<MessageWindow>("UI Root/BuyDiamondWindow").openFlag);
 		Assert.False(Bubbles.starBubbleFlag);
+		session.Tap("BuyDiamondOkButton");
+		Assert.Equal(3, SaveData.instance.data.starBubblePoint);
 	}
 
 	[Fact]

@@ -25,7 +25,7 @@ public class TitleTests
 	public void J2_SettingsToggleSoundNotificationAndLanguages()
 	{
 		Session session = Play.Fresh();
-		session.Tap("SettingButton");
+		session.Tap("LoginBonusCloseButton", "SettingButton");
 		Assert.Contains("window UI/SettingWindow open", Session.Screen(null));
 
 		session.Tap("SoundButton");
@@ -60,7 +60,7 @@ public class TitleTests
 		string folder = Play.NewFolder();
 		Session session = Play.Restart(folder);
 		SaveData.instance.data.diamondPoint = 7;
-		session.Tap("QuitButton", "YesButton");
+		session.Tap("LoginBonusCloseButton", "QuitButton", "YesButton");
 		Assert.True(session.Ended);
 		using (SqliteConnection db = new SqliteConnection("Data Source=" + Path.Combine(folder, "save.db")))
 		{
@@ -76,7 +76,7 @@ public class TitleTests
 	{
 		string folder = Play.NewFolder();
 		Session session = Play.Restart(folder);
-		session.Tap("SettingButton", "SoundButton", "LanguageJpButton", "CloseButton");
+		session.Tap("LoginBonusCloseButton", "SettingButton", "SoundButton", "LanguageJpButton", "CloseButton");
 		SaveData.Data data = SaveData.instance.data;
 		data.chancePoint = 3;
 		data.starBubblePoint = 2;
@@ -105,7 +105,7 @@ public class TitleTests
 	public void J6_ModeSelectPointsAtStageSelectAndEndless()
 	{
 		Session session = Play.Fresh();
-		session.Tap("StartButton");
+		session.Tap("LoginBonusCloseButton", "StartButton");
 		Assert.Equal("ModeSelect", Application.loadedLevelName);
 		Assert.Equal("StageSelect000", Play.Find<TouchMessage>("UI/StageButton").nextSceneName);
 		StageData.stageNumber = 4;

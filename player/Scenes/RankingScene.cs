@@ -28,6 +28,7 @@ public static class RankingScene
 		m.messageText = Kit.Label("MessageText", m.messageWindow);
 		m.touchFillter = Kit.Obj("TouchFilter", root);
 		m.uiInput = Kit.Obj<UIInput>("NameInput", root);
+		m.uiInput.gameObject.AddComponent<BoxCollider>();
 		m.uiInput.label = Kit.Label("NameLabel", m.uiInput.gameObject);
 		Kit.Button("SaveNameButton", root, "logo_ok", go, "SaveUserName");
 		InputName nameBoard = Kit.Obj<InputName>("NameBoard", root);

@@ -59,7 +59,18 @@ public static class Shop
 	/// <summary>A button that buys an item with diamonds through the scene's diamond window; its success methods reach the manager too.</summary>
 	public static BuyDiamondButton DiamondItem(string name, GameObject parent, BuyDiamondButton.ItemType type, GameObject manager)
 	{
-		BuyDiamondButton button = Kit.Button(name, parent, BuyDiamondButton.itemSpriteName[(int)type]).gameObject.AddComponent<BuyDiamondButton>();
+		return Buys(Kit.Button(name, parent, BuyDiamondButton.itemSpriteName[(int)type]).gameObject, type);
+	}
+
+	/// <summary>A buyer with nothing on screen of its own, whose diamond window the manager opens; the purchase's success reaches it.</summary>
+	public static BuyDiamondButton Buyer(string name, GameObject parent, BuyDiamondButton.ItemType type)
+	{
+		return Buys(Kit.Obj(name, parent), type);
+	}
+
+	static BuyDiamondButton Buys(GameObject go, BuyDiamondButton.ItemType type)
+	{
+		BuyDiamondButton button = go.AddComponent<BuyDiamondButton>();
 		button.itemType = type;
 		button.buyDiamondWindow = diamondWindow;
 		return button;

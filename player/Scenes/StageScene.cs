@@ -46,10 +46,8 @@ public static class StageScene
 		Kit.Button("ShopButton", hud, "shop", go, "OpenShopWindow");
 
 		Shop.Windows(root, go, stage);
-		stage.lifePointBuyButton = Shop.DiamondItem("LifePointBuy", root, BuyDiamondButton.ItemType.LifeUp, go);
-		stage.lifePointBuyButton.gameObject.SetActive(false);
-		stage.starBubbleBuyButton = Shop.DiamondItem("StarBubbleBuy", root, BuyDiamondButton.ItemType.StarBubble, go);
-		stage.starBubbleBuyButton.gameObject.SetActive(false);
+		stage.lifePointBuyButton = Shop.Buyer("LifePointBuy", root, BuyDiamondButton.ItemType.LifeUp);
+		stage.starBubbleBuyButton = Shop.Buyer("StarBubbleBuy", root, BuyDiamondButton.ItemType.StarBubble);
 		stage.continueTicketBuyButton = Kit.Obj<BillingControllerCustom>("ContinueTicketBuy", root);
 		stage.continueTicketBuyButton.billingProductId = Cross.Android.BillingProductId.continueticket;
 
@@ -93,7 +91,7 @@ public static class StageScene
 		Tutorial tutorial = Kit.Obj<Tutorial>("Tutorial", root);
 		tutorial.stageModeManager = stage;
 		tutorial.bubbleManager = bubbles;
-		tutorial.messageWindow = Kit.Window("TutorialWindow", root, out contents);
+		tutorial.messageWindow = Kit.Window("TutorialWindow", root, out contents, covers: false);
 		tutorial.fillter = Kit.Obj("Fillter", tutorial.gameObject);
 	}
 
@@ -185,6 +183,7 @@ public static class StageScene
 		result.starDiray = 0.3f;
 		result.Filter = Kit.Obj("Filter", go);
 		GameObject panel = Kit.Obj("Panel", go);
+		Kit.Cover(panel);
 		result.window = panel.AddComponent<Window>();
 		result.window.openCloseTime = 0.2f;
 		GameObject contents = Kit.Obj("Contents", panel);

@@ -60,8 +60,7 @@ public static class StageSelectScene
 			Shop.DiamondItem("Shop" + type + "Button", contents, type, go);
 		Kit.Button("ShopDiamondButton", contents, "diamond", go, "OpenDiamondShopWindow");
 		Kit.Button("ShopCloseButton", contents, "logo_close", m.shopWindow, "Close");
-		m.lifePointBuyWindow = Shop.DiamondItem("LifePointBuy", root, BuyDiamondButton.ItemType.LifeUp, go);
-		m.lifePointBuyWindow.gameObject.SetActive(false);
+		m.lifePointBuyWindow = Shop.Buyer("LifePointBuy", root, BuyDiamondButton.ItemType.LifeUp);
 
 		m.readyWindow = Kit.Window("ReadyWindow", root, out contents, "Panel");
 		GameObject items = Kit.Obj<UIPanel>("DragPanel", contents).gameObject;

@@ -37,7 +37,9 @@ public static class TitleExtras
 		GameObject go = bonus.gameObject;
 		bonus.Filter = Kit.Obj("Filter", go);
 		bonus.loginBonusLogo = Kit.Sprite("LoginBonusLogo", go, "logo_login_bonus");
-		bonus.window = Kit.Obj<Window>("Window", go);
+		GameObject window = Kit.Obj("Window", go);
+		Kit.Cover(window);
+		bonus.window = window.AddComponent<Window>();
 		bonus.window.openCloseTime = 0.2f;
 		GameObject contents = Kit.Obj("Contents", bonus.window.gameObject);
 		bonus.window.tweenInvisibleObjects.Add(contents);

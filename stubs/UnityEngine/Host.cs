@@ -23,6 +23,8 @@ namespace UnityEngine
 		public static string loadedScene = string.Empty;
 		public static bool quitRequested;
 		public static int frameCount;
+		/// <summary>What the host looks at when a frame has ended.</summary>
+		public static Action frameEnded;
 
 		/// <summary>Clears every object, scene and static time; the data folder is kept.</summary>
 		public static void Reset(string dataFolder)
@@ -190,6 +192,7 @@ namespace UnityEngine
 			foreach (MonoBehaviour mb in live) if (Runs(mb) && mb.started) Messages.Invoke(mb, "LateUpdate", null);
 			FlushDestroy();
 			Input.EndFrame();
+			if (frameEnded != null) frameEnded();
 			if (pendingScene != null)
 			{
 				string next = pendingScene;
