@@ -97,9 +97,7 @@ public static class Examples
 		Host.Run(0.5f);
 		Print(m, "after swapping (3,2) and (3,3)");
 		m.blocks[3, 2].ReleaseTweenStart();
-		Host.Run(0.5f);
-		m.BlockReleaseAndCreate(2, 3);
-		Host.Run(1f);
+		Host.Run(1.5f);
 		Print(m, "after releasing (3,2): column 2 fell and a new block came on top");
 		return m;
 	}

@@ -52,6 +52,41 @@ public class BlockManager : MonoBehaviour
 		CreateBlocks();
 	}
 
+	void Update()
+	{
+		if (releaseFlag && releaseFinish == releaseTotal)
+		{
+			ReleaseFinish();
+		}
+	}
+
+	/// <summary>
+	/// Once every release that started has ended: each released block sends its type's
+	/// releaseFinishMethodList and is replaced, the top row first, so that a column with several
+	/// released blocks drops what lies above each of them.
+	/// </summary>
+	void ReleaseFinish()
+	{
+		releaseFlag = false;
+		releaseTotal = 0;
+		releaseFinish = 0;
+		for (int y = 0; y < blockTotalY; y++)
+		{
+			for (int x = 0; x < blockTotalX; x++)
+			{
+				if (!blocks[y, x].releaseFlag)
+				{
+					continue;
+				}
+				foreach (CallMethod method in blockAttributeList[blocks[y, x].type].releaseFinishMethodList)
+				{
+					method.Send();
+				}
+				BlockReleaseAndCreate(x, y);
+			}
+		}
+	}
+
 	/// <summary>
 	/// Fills the grid with copies of blockBase of random type and colour, then hides the template.
 	/// </summary>

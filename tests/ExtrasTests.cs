@@ -6,6 +6,12 @@ using Xunit;
 
 public class ExtrasTests
 {
+	class Listener : MonoBehaviour
+	{
+		public int released;
+		void Released() { released++; }
+	}
+
 	static Dictionary<string, string> Rows<T>(System.Func<T, string> title, System.Func<T, string> value) where T : Component
 	{
 		return Object.FindObjectsOfType(typeof(T)).Cast<T>().Where(r => r.name.EndsWith("(Clone)")).ToDictionary(title, value);
@@ -127,5 +133,17 @@ public class ExtrasTests
 		Assert.Equal(swapped[3][3], released[3][3]);
 		Assert.Equal(0, m.fallTotal);
 		Assert.True(m.blocks.Cast<Block>().All(b => b.status == Block.Status.Wait && b.blockPos == Vector3.zero));
+
+		// Two released in one column: what lay above each falls past both, and the type's finish methods are sent once a block.
+		Listener listener = new GameObject("Listener").AddComponent<Listener>();
+		m.blockAttributeList[0].releaseFinishMethodList.Add(new CallMethod(listener.gameObject, "Released", string.Empty));
+		string[] column = Enumerable.Range(0, 4).Select(y => m.blocks[y, 0].sprite.spriteName).ToArray();
+		m.blocks[1, 0].ReleaseTweenStart();
+		m.blocks[3, 0].ReleaseTweenStart();
+		Host.Run(1.5f);
+		Assert.Equal(new[] { column[0], column[2] }, new[] { m.blocks[2, 0].sprite.spriteName, m.blocks[3, 0].sprite.spriteName });
+		Assert.Equal(2, listener.released);
+		Assert.Equal(new object[] { false, 0, 0 }, new object[] { m.releaseFlag, m.releaseTotal, m.releaseFinish });
+		Assert.True(m.blocks.Cast<Block>().All(b => !b.releaseFlag && b.sprite.transform.localScale == Vector3.one));
 	}
 }
