@@ -87,13 +87,13 @@ public class GiftIndex : MonoBehaviour
 			for(i = 1; i <= elementVolume; i++)
 			{
 				SaveData.instance.StageSave(0, i, elementId);
-				if(SaveData.instance.data.stageStars.Count < i + 1)
+				if(SaveData.instance.data.stageStars.Count < i)
 				{
 					SaveData.instance.data.stageStars.Add(elementId);
 				}
 				else
 				{
-					SaveData.instance.data.stageStars[i] = elementId;
+					SaveData.instance.data.stageStars[i - 1] = elementId;
 				}
 			}
 			WorldManager.worldMode = WorldManager.Mode.Normal;
@@ -103,13 +103,13 @@ public class GiftIndex : MonoBehaviour
 			for(i = 1; i <= elementVolume; i++)
 			{
 				SaveData.instance.StageSave(1, i, elementId);
-				if(SaveData.instance.stageStarsData.difficult.Count < i + 1)
+				if(SaveData.instance.stageStarsData.difficult.Count < i)
 				{
 					SaveData.instance.stageStarsData.difficult.Add(elementId);
 				}
 				else
 				{
-					SaveData.instance.stageStarsData.difficult[i] = elementId;
+					SaveData.instance.stageStarsData.difficult[i - 1] = elementId;
 				}
 			}
 			WorldManager.worldMode = WorldManager.Mode.Difficult;
@@ -122,13 +122,13 @@ public class GiftIndex : MonoBehaviour
 			for(i = 1; i <= elementVolume; i++)
 				{
 					SaveData.instance.StageSave(2, i, elementId);
-					if(SaveData.instance.stageStarsData.wednesday.Count < i + 1)
+					if(SaveData.instance.stageStarsData.wednesday.Count < i)
 					{
 						SaveData.instance.stageStarsData.wednesday.Add(elementId);
 					}
 					else
 					{
-						SaveData.instance.stageStarsData.wednesday[i] = elementId;
+						SaveData.instance.stageStarsData.wednesday[i - 1] = elementId;
 					}
 				}
 			WorldManager.worldMode = WorldManager.Mode.Wednesday;

@@ -1,6 +1,8 @@
 using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
+using Newtonsoft.Json.Linq;
 using UnityEngine;
 using Xunit;
 
@@ -190,5 +192,26 @@ public class ServerTests
 		Assert.Equal(lives + extraLives, SaveData.instance.data.chancePoint);
 		Assert.Equal(continues, SaveData.instance.data.continuePoint);
 		Assert.Equal(type == BuyButton.Category.BombBubble ? 2 : 0, SaveData.instance.data.bombBubblePoint);
+	}
+
+	[Fact]
+	public void AStageUnlockPresentWritesTheSameStarsInMemoryAsInTheDatabase()
+	{
+		string folder = Play.NewFolder();
+		Play.Restart(folder);
+		SaveData.instance.StageSave(0, 1, 3);
+		string file = Path.Combine(GameServer.Server.Folder, "state.json");
+		JObject state = JObject.Parse(File.ReadAllText(file));
+		((JArray)state["users"][Global.deviceId]["presents"]).Add(new JObject { ["id"] = 99, ["senderId"] = 0, ["presentType"] = (int)BuyButton.Category.StageUnlock,
+			["elementId"] = 2, ["elementVolume"] = 3, ["isPending"] = 0, ["userMessage"] = "Stages 1 to 3", ["insertDatetime"] = "2026/12/01 10:00" });
+		File.WriteAllText(file, state.ToString());
+		Session session = Play.Restart(folder);
+		session.Tap("GiftButton");
+		UnityEngine.Object.FindObjectsOfType(typeof(GiftIndex)).Cast<GiftIndex>().Single(g => g.presentType == 31 && g.name.EndsWith("(Clone)")).SendMessage("OnClick");
+		Host.Run(1f);
+		int[] inMemory = SaveData.instance.data.stageStars.ToArray();
+		Play.Restart(folder);
+		Assert.Equal(new[] { 2, 2, 2 }, SaveData.instance.data.stageStars);
+		Assert.Equal(SaveData.instance.data.stageStars, inMemory);
 	}
 }
