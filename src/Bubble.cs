@@ -151,6 +151,11 @@ public class Bubble : MonoBehaviour
 		{
 			Destroy(body);
 		}
+		if (bubbleManager.starBubbleFlag)
+		{
+			bubbleManager.breakStarBubble(x, y);
+			return;
+		}
 		bubbleManager.correctBubble(x, y, sameLine, right);
 	}
 

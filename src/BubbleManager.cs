@@ -2935,6 +2935,20 @@ public class BubbleManager : MonoBehaviour
         nextBubble.sprite.spriteName = "block_26_1";
     }
 
+    //ブレイクバブル着弾：当たったバブルを種類を問わず壊し、自身は残らない。天井に届いたものは何も壊さない
+    public void breakStarBubble(int x, int y)
+    {
+        playParticleNextBubble();
+        starBubbleFlag = false;
+        if (y >= 0)
+        {
+            checkBombBreak(x, y);
+            CheckCeilingStart();
+        }
+        releaseCheckFlag = true;
+        notExplosionTime = 2;
+    }
+
     public void SetBubble5Left()
     {
         if (!Bubble5Left.activeSelf)

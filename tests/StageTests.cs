@@ -202,6 +202,27 @@ public class StageTests
 	}
 
 	[Fact]
+	public void J17_ABreakBubbleBreaksTheBlockItHitsAndWhatHungFromItFalls()
+	{
+		Session session = Play.Stage(4);
+		session.Shoot(260, 796);
+		Assert.True(Bubbles.bubbles[2, 4].gameObject.activeSelf);
+		int score = Stage.score.currentValue;
+		SaveData.instance.data.starBubblePoint = 1;
+		session.Tap("StarBubbleButton", "UseStarBubbleButton");
+		session.Shoot(295, 796);
+		Assert.False(Bubbles.bubbles[1, 4].gameObject.activeSelf);
+		Assert.False(Bubbles.bubbles[2, 4].gameObject.activeSelf);
+		Assert.Equal(4, Bubbles.bubbles.Cast<Bubble>().Count(b => b.gameObject.activeSelf));
+		Assert.Equal(score + 10 + 30, Stage.score.currentValue);
+		Assert.False(Bubbles.starBubbleFlag);
+		Bubbles.nextNextBubble.ChangeBubbleColor(1);
+		session.Tap("SwapButton");
+		Assert.Equal(1, Bubbles.nextBubble.bubbleColor);
+		Assert.Equal("block_2_1", Bubbles.nextBubble.sprite.spriteName);
+	}
+
+	[Fact]
 	public void J19_TutorialOnStagesOneAndTwo()
 	{
 		Play.Stage(1);
