@@ -111,7 +111,6 @@ public class Session
 	/// with an enabled collider, and inside the covering window on top while one is open.</summary>
 	public static GameObject Find(string name)
 	{
-		TrackWindows();
 		Transform top = covering.Count > 0 ? covering[covering.Count - 1].transform : null;
 		foreach (GameObject go in Host.AllObjects())
 		{
