@@ -1030,11 +1030,14 @@ public class BubbleManager : MonoBehaviour
             }
         }
         nextBubbleBuff.ChangeBubbleColor(nextNextBubble.bubbleColor);
-        if (!equalColorFlag)
+        if (!equalColorFlag && normalBubbles.Count > 0)
         {
             nextBubbleBuff.ChangeBubbleColor(normalBubbles[UnityEngine.Random.Range(0, normalBubbles.Count)]);
         }
-        nextNextBubble.ChangeBubbleColor(normalBubbles[UnityEngine.Random.Range(0, normalBubbles.Count)]);
+        if (normalBubbles.Count > 0)
+        {
+            nextNextBubble.ChangeBubbleColor(normalBubbles[UnityEngine.Random.Range(0, normalBubbles.Count)]);
+        }
         nextBubbleBuff.SwapTweenStart(0f, 0f);
         normalBubbles.Clear();
         normalBubbles = null;
@@ -1412,14 +1415,12 @@ public class BubbleManager : MonoBehaviour
                 }
             }
         }
-        else
+
+        for (int i = cntRayBubble; i < rayBubbleTotal; i++)
         {
-            for (int i = cntRayBubble; i < rayBubbleTotal; i++)
+            if (rayBubbles[i].gameObject.activeSelf)
             {
-                if (rayBubbles[i].gameObject.activeSelf)
-                {
-                    rayBubbles[i].gameObject.SetActive(false);
-                }
+                rayBubbles[i].gameObject.SetActive(false);
             }
         }
     }
@@ -1796,6 +1797,13 @@ public class BubbleManager : MonoBehaviour
         {
             //通常
             if (x > bubbleTotalX - 1) return;
+            if (y >= bubbleTotalY - 1)
+            {
+                ballUnderMaxFlag = true;
+                releaseCheckFlag = true;
+                notExplosionTime = 2;
+                return;
+            }
             y = y + 1;
             if (y % 2 == 0)
             {
@@ -2705,7 +2713,7 @@ public class BubbleManager : MonoBehaviour
         int randomSelect = -1;
         for (int i = 6; i > 0; i--)
         {
-            randomSelect = UnityEngine.Random.Range(0, i - 1);
+            randomSelect = UnityEngine.Random.Range(0, i);
             switch (randomRotation[randomSelect])
             {
                 case 0:
@@ -2812,7 +2820,7 @@ public class BubbleManager : MonoBehaviour
         int randomSelect = -1;
         for (int i = 6; i > 0; i--)
         {
-            randomSelect = UnityEngine.Random.Range(0, i - 1);
+            randomSelect = UnityEngine.Random.Range(0, i);
             switch (randomRotation[randomSelect])
             {
                 case 0:

@@ -82,6 +82,7 @@ public class LoadManager : MonoBehaviour{
    
    void FinishFadeOut(){
       this.scene.FinishFadeOut();
+      mode = Mode.None;
    }
 
 

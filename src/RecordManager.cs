@@ -360,7 +360,7 @@ public class RecordManager : MonoBehaviour
 		for(int i=0; i<trophyIndexList.Count;i++)
 		{
 			tempVec = trophyIndexList[i].transform.localPosition;
-			tempVec.y = trophyIndexOriginal.transform.localPosition.y-(i*recordIndexHeight);
+			tempVec.y = trophyIndexOriginal.transform.localPosition.y-(i*trophyIndexHeight);
 			trophyIndexList[i].transform.localPosition = tempVec;
 		}
 	}

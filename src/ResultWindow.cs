@@ -194,8 +194,8 @@ public class ResultWindow : MonoBehaviour
 	}
 	
 	/// <summary>
-	/// Call this before any star appears, because UpdateStar indexes startList. Each call appends
-	/// three more clones and resets the delay to one second.
+	/// Call this before any star appears, because UpdateStar indexes startList. Each call replaces
+	/// the clones with three new hidden ones and resets the delay to one second.
 	/// </summary>
 	public void InitStar()
 	{
@@ -221,6 +221,12 @@ public class ResultWindow : MonoBehaviour
 			starWaku.SetActive(false);
 		}
 		
+		foreach (GameObject star in startList)
+		{
+			Destroy(star);
+		}
+		startList.Clear();
+
 		// 星の数を設定
 		for (int i = 0; i < 3; i++)
 		{

@@ -40,7 +40,7 @@ public class SceneManager : MonoBehaviour
 	}
 
 	/// <summary>
-	/// LoadManager calls this every frame once faded out; the scene is requested once.
+	/// LoadManager calls this once faded out, and the scene is requested.
 	/// </summary>
 	public void FinishFadeOut()
 	{

@@ -1005,7 +1005,7 @@ public class StageSelectManager : MonoBehaviour
         MainManager.AdList.Ad temp = MainManager.instance.GetAdFlag(13);
         if (temp != null)
         {
-            if (UnityEngine.Random.Range(0, 100) <= temp.percentage)
+            if (UnityEngine.Random.Range(0, 100) < temp.percentage)
             {
                 MainManager.instance.SetAsterAndGameFeat(this.asterAndGameFeatRight, temp.state01);
             }

@@ -54,7 +54,7 @@ public class TimeGauge : MonoBehaviour
 		if (addTimeLabelAlpha > 0.0f)
 		{
 			addTimeLabelAlpha -= labelFadeSpeed * Time.deltaTime;
-			addTimeLabel.text = "<color=#ffffff" + ((int)(255 * addTimeLabelAlpha)).ToString("x2") + ">+" + (int)addTime + "</color>";
+			addTimeLabel.text = "<color=#ffffff" + ((int)(255 * Mathf.Max(0f, addTimeLabelAlpha))).ToString("x2") + ">+" + (int)addTime + "</color>";
 		}
 		else
 		{

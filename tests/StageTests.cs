@@ -26,6 +26,10 @@ public class StageTests
 		float[] xs = Bubbles.rayBubbles.Where(b => b.gameObject.activeSelf).Select(b => b.transform.localPosition.x).ToArray();
 		Assert.True(xs.Max() > 280f);
 		Assert.True(xs.Last() < xs.Max() - 50f);
+		// Aimed at the wall above the height where the guide reflects: no guide bubble is left from the last aim.
+		session.Do("move 639 850");
+		xs = Bubbles.rayBubbles.Where(b => b.gameObject.activeSelf).Select(b => b.transform.localPosition.x).ToArray();
+		Assert.Equal(xs.OrderBy(x => x), xs);
 	}
 
 	[Fact]
@@ -60,6 +64,22 @@ public class StageTests
 		Assert.Equal(Bubble.Status.Wait, Bubbles.nextBubble.status);
 		Assert.Equal(StageData.Get(5, StageData.DataOffset.TouchTotal), (Stage.restTouch + 1).ToString());
 		Assert.NotEqual(before, Bubbles.bubbles.Cast<Bubble>().Count(b => b.gameObject.activeSelf));
+	}
+
+	[Fact]
+	public void J12_AShotUnderTheLowestRowEndsTheGame()
+	{
+		Session session = Play.Stage(6);
+		int colour = (Bubbles.nextBubble.bubbleColor + 1) % 3;
+		for (int y = 0; y < Bubbles.bubbleTotalY; y++)
+		{
+			Bubbles.bubbles[y, 5].ChangeBubbleColor(colour);
+			Bubbles.bubbles[y, 5].gameObject.SetActive(true);
+		}
+		session.Shoot(320, 700);
+		Assert.True(Bubbles.ballUnderMaxFlag);
+		Assert.Same(Stage.gameOverLogo, Stage.resultWindow.resultLogo);
+		Assert.True(Stage.resultWindow.gameObject.activeSelf);
 	}
 
 	[Fact]
