@@ -53,10 +53,8 @@ public class EventRankingManager : MonoBehaviour {
 		}
 		Debug.Log ("なっ子" + rankList.EventUserRankDtoList.Length);
 
-		if (rankMax > rankList.EventUserRankDtoList.Length) {
-			rankMax = rankList.EventUserRankDtoList.Length;
-		}
-		for (int i = 0; i < rankMax; i++) {
+		int rowMax = Mathf.Min (rankMax, rankList.EventUserRankDtoList.Length);
+		for (int i = 0; i < rowMax; i++) {
 			if (rankList.EventUserRankDtoList[i].userValue == 0) {
 				continue;
 			}
@@ -64,19 +62,20 @@ public class EventRankingManager : MonoBehaviour {
 			obj.transform.parent = indexOriginal.transform.parent;
 			obj.transform.localPosition = indexOriginal.transform.localPosition;
 			obj.transform.localScale = indexOriginal.transform.localScale;
-			indexList.Add (obj.GetComponent<RankingIndex>());
+			RankingIndex index = obj.GetComponent<RankingIndex>();
+			indexList.Add (index);
 			if (rankList.EventUserRankDtoList[i] != null) {
-				indexList[i].playerName.text = rankList.EventUserRankDtoList[i].userName;
-				indexList[i].rank.text = (i + 1).ToString () + "th";
-				indexList[i].date.text = string.Empty;
-				indexList[i].point.text = "★" + rankList.EventUserRankDtoList[i].userValue.ToString ();
-				indexList[i].country.text = rankList.EventUserRankDtoList[i].countryCode;
-				indexList[i].countrySprite.spriteName = rankList.EventUserRankDtoList[i].countryCode.ToLower ();
+				index.playerName.text = rankList.EventUserRankDtoList[i].userName;
+				index.rank.text = (i + 1).ToString () + "th";
+				index.date.text = string.Empty;
+				index.point.text = "★" + rankList.EventUserRankDtoList[i].userValue.ToString ();
+				index.country.text = rankList.EventUserRankDtoList[i].countryCode;
+				index.countrySprite.spriteName = rankList.EventUserRankDtoList[i].countryCode.ToLower ();
 			}
 			
-			vecTemp = indexList[i].transform.localPosition;
-			vecTemp.y = indexOriginal.transform.localPosition.y - i * indexHeight;
-			indexList[i].transform.localPosition = vecTemp;
+			vecTemp = index.transform.localPosition;
+			vecTemp.y = indexOriginal.transform.localPosition.y - (indexList.Count - 1) * indexHeight;
+			index.transform.localPosition = vecTemp;
 			
 		}
 
@@ -204,6 +203,7 @@ public class EventRankingManager : MonoBehaviour {
 	void LoadWebDataSuccess () {
 		var result = operation.GetJson<RankList> ();
 		if (result == null) {
+			LoadWebDataFailure ();
 			return;
 		}
 		rankList = result;
@@ -277,6 +277,7 @@ public class EventRankingManager : MonoBehaviour {
 	void LoadWebDataInformationSuccess () {
 		var result = operationInformation.GetJson<EventInformation> ();
 		if (result == null) {
+			LoadWebDataInformationFailure ();
 			return;
 		}
 		EventInfo = result;
@@ -334,10 +335,11 @@ public class EventRankingManager : MonoBehaviour {
 	void LoadWebDataRewardSuccess () {
 		var result = operationReward.GetJson<EventReward> ();
 		if (result == null) {
+			LoadWebDataRewardFailure ();
 			return;
 		}
 		eventReward = result;
-		operationInformation = null;
+		operationReward = null;
 		CloseMessageWindow ();
 		CreateRewardIndex (eventReward);
 		if (!rewardWindow.activeSelf) {

@@ -90,7 +90,7 @@ public class EventWindow : MonoBehaviour {
 		                                       int.Parse (serverDateTime.dt_M),
 		                                       int.Parse (serverDateTime.dt_d));
 		
-		if(nowServerDate.DayOfWeek == DayOfWeek.Tuesday){
+		if(nowServerDate.DayOfWeek == DayOfWeek.Wednesday){
 			if (MainManager.instance.GetLanguageIsJapanese ()) {
 				wednesdayButton.transform.FindChild ("Date").GetComponent<UILabel> ().text = "残り" + (24 - int.Parse (serverDateTime.dt_h)) + "時間";
 			} else {

@@ -144,21 +144,22 @@ public class RankingManager : MonoBehaviour
 			go.transform.localPosition = indexOriginal.transform.localPosition;
 			go.transform.localScale = indexOriginal.transform.localScale;
 
-			indexList.Add(go.GetComponent<RankingIndex>());
+			RankingIndex index = go.GetComponent<RankingIndex>();
+			indexList.Add(index);
 			if(rankList.rankList[i] != null)
 			{
-				indexList[i].playerName.text = rankList.rankList[i].userName;
+				index.playerName.text = rankList.rankList[i].userName;
 				// The shown rank is the position plus one, so index 0 shows "1th".
-				indexList[i].rank.text = (i+1).ToString()+"th";
-				indexList[i].date.text = rankList.rankList[i].insertTime;
-				indexList[i].point.text = star+rankList.rankList[i].point.ToString()+pt;
-				indexList[i].country.text = rankList.rankList[i].countryCode;
-				indexList[i].countrySprite.spriteName = rankList.rankList[i].countryCode.ToLower();
+				index.rank.text = (i+1).ToString()+"th";
+				index.date.text = rankList.rankList[i].insertTime;
+				index.point.text = star+rankList.rankList[i].point.ToString()+pt;
+				index.country.text = rankList.rankList[i].countryCode;
+				index.countrySprite.spriteName = rankList.rankList[i].countryCode.ToLower();
 			}
 
-			vecTemp = indexList[i].transform.localPosition;
-			vecTemp.y = indexOriginal.transform.localPosition.y-(i*indexHeight);
-			indexList[i].transform.localPosition = vecTemp;
+			vecTemp = index.transform.localPosition;
+			vecTemp.y = indexOriginal.transform.localPosition.y-((indexList.Count-1)*indexHeight);
+			index.transform.localPosition = vecTemp;
 		}
 		indexOriginal.gameObject.SetActive(false);
 	}	
@@ -191,19 +192,21 @@ public class RankingManager : MonoBehaviour
 				break;
 
 			case "Star":
-				if(starRankingFlag)
+				if(starRankingFlag && !localFlag)
 				{
 					return;
 				}
 				starRankingFlag = true;
+				localFlag = false;
 				break;
 
 			case "World":
-				if(!starRankingFlag)
+				if(!starRankingFlag && !localFlag)
 				{
 					return;
 				}
 				starRankingFlag = false;
+				localFlag = false;
 				break;
 
 			case "Yesterday":
@@ -363,10 +366,10 @@ public class RankingManager : MonoBehaviour
 
 	void LoadWebDataSuccess()
 	{
-		// A reply that does not parse as RankList leaves the loading window open and the old rows
-		// in place.
+		// A reply that does not parse as RankList is handled as a failure, and the old rows stay.
 		if(operation.GetJson<RankList>() == null)
 		{
+			LoadWebDataFailure();
 			return;
 		}
 

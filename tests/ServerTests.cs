@@ -8,10 +8,14 @@ using Xunit;
 
 public class ServerTests
 {
+	static IEnumerable<GameObject> Rows(string listPath)
+	{
+		return Host.AllObjects().Where(g => g.name.EndsWith("(Clone)") && g.activeInHierarchy && Session.Path(g.transform).StartsWith(listPath));
+	}
+
 	static string[] Names(string listPath)
 	{
-		return Host.AllObjects().Where(g => g.name.EndsWith("(Clone)") && g.activeInHierarchy && Session.Path(g.transform).StartsWith(listPath))
-			.OrderByDescending(g => g.transform.localPosition.y)
+		return Rows(listPath).OrderByDescending(g => g.transform.localPosition.y)
 			.Select(g => g.GetComponent<RankingIndex>().playerName.text + " " + g.GetComponent<RankingIndex>().point.text).ToArray();
 	}
 
@@ -65,6 +69,15 @@ public class ServerTests
 		Assert.Equal(new[] { "Rin 900pt", "Player 500pt" }, Names("UI Root/List"));
 		session.Tap("LocalTab");
 		Assert.Equal(new[] { "Player 40pt" }, Names("UI Root/List"));
+		session.Tap("WorldTab");
+		Assert.Equal(new[] { "Rin 900pt", "Player 500pt" }, Names("UI Root/List"));
+		// An entry without points gets no row, and the rows after it close up.
+		RankingManager ranking = UnityEngine.Object.FindObjectOfType<RankingManager>();
+		ranking.rankList.rankList = new[] { new RankingManager.RankList.Rank { userName = "Nobody", countryCode = "US" }, ranking.rankList.rankList[0] };
+		ranking.CreateIndexList();
+		Host.Frame();
+		Assert.Equal(new[] { "Rin 900pt" }, Names("UI Root/List"));
+		Assert.Equal(ranking.indexOriginal.transform.localPosition.y, Rows("UI Root/List").Single().transform.localPosition.y);
 
 		session.Do("type NameInput Kaede");
 		session.Tap("SaveNameButton");
@@ -85,6 +98,12 @@ public class ServerTests
 		session.Tap("StarTab");
 		Assert.Equal(new[] { "Player ★9", "Player ★4" }, Names("UI Root/RankingList"));
 		Assert.Equal("Your rank : [2222FF]2", Play.Find<UILabel>("UI Root/RankingList/SelfRankLabel").text);
+		// A later list longer than the first is shown whole, and an entry without stars gets no row.
+		EventRankingManager events = UnityEngine.Object.FindObjectOfType<EventRankingManager>();
+		EventRankingManager.RankList.EventUserRankList[] entries = events.rankList.EventUserRankDtoList;
+		events.rankList.EventUserRankDtoList = new[] { new EventRankingManager.RankList.EventUserRankList { userName = "Nobody", countryCode = "US" }, entries[0], entries[1] };
+		events.CreateIndexList();
+		Assert.Equal(new[] { "Player ★9", "Player ★4" }, Names("UI Root/RankingList"));
 		session.Tap("GiftTab");
 		RewardIndex[] rewards = UnityEngine.Object.FindObjectsOfType(typeof(RewardIndex)).Cast<RewardIndex>().Where(r => r.name.EndsWith("(Clone)")).ToArray();
 		Assert.Equal(new[] { "diamond", "block_26_1" }, rewards.OrderBy(r => r.id).Select(r => r.icon.spriteName));
@@ -92,11 +111,20 @@ public class ServerTests
 	}
 
 	[Fact]
+	public void FieldsRemovedFromARequestStayOut()
+	{
+		Play.Fresh();
+		ObveZa.MonoBehaviour.WWW.Json.JsonOperation operation = ObveZa.MonoBehaviour.WWW.Json.JsonManager.Create("https://server.example/rest/user/checkUtil", "device_id", "a", "user_name", "b", "country_code", "JP");
+		operation.RemoveAtWWWForm("user_name", "country_code");
+		Assert.Equal(new Dictionary<string, string> { { "device_id", "a" } }, operation.post);
+	}
+
+	[Fact]
 	public void J22_EventWindowFollowsTheServerDateAndTheEvent()
 	{
 		Session session = Play.StageSelect(Enumerable.Repeat(1, 14).ToArray());
-		DateTime tuesday = DateTime.Today.AddDays(((int)DayOfWeek.Tuesday - (int)DateTime.Today.DayOfWeek + 7) % 7).AddHours(10);
-		GameServer.Server.clock = () => tuesday;
+		DateTime wednesday = DateTime.Today.AddDays(((int)DayOfWeek.Wednesday - (int)DateTime.Today.DayOfWeek + 7) % 7).AddHours(10);
+		GameServer.Server.clock = () => wednesday;
 		session.Tap("EventWorldButton");
 		EventWindow events = UnityEngine.Object.FindObjectOfType<EventWindow>();
 		Assert.True(events.eventWindow.openFlag);
@@ -109,7 +137,7 @@ public class ServerTests
 		Assert.Equal(WednesdayEventStageData.stageTotal, UnityEngine.Object.FindObjectOfType<StageSelectManager>().stageIconsAll.Count);
 		events = UnityEngine.Object.FindObjectOfType<EventWindow>();
 
-		GameServer.Server.clock = () => tuesday.AddDays(1);
+		GameServer.Server.clock = () => wednesday.AddDays(1);
 		session.Tap("EventWorldButton");
 		Assert.False(events.wednesdayButton.GetComponent<BoxCollider>().enabled);
 

@@ -141,7 +141,8 @@ namespace ObveZa.MonoBehaviour.WWW.Json {
 				}
 				post.Remove (parameter[i]);
 			}
-			DictionaryToWWWForm (ref form , ref post , parameter);
+			// Rebuilds the form from what is left, adding no pair.
+			DictionaryToWWWForm (ref form , ref post , string.Empty);
 		}
 
 		/// <summary>
