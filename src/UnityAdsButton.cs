@@ -210,7 +210,7 @@ public class UnityAdsButton : MonoBehaviour
 				loadWindow.gameObject.SetActive(false);
 			}
 
-			if (r != UnityEngine.Advertisements.ShowResult.Failed)
+			if (r == UnityEngine.Advertisements.ShowResult.Finished)
 			{
 				GetMediationReward();
 			}
@@ -284,6 +284,9 @@ public class UnityAdsButton : MonoBehaviour
 									);
 		jo.Start();
 
-		loadWindow.gameObject.SetActive(false);
+		if (loadWindow != null)
+		{
+			loadWindow.gameObject.SetActive(false);
+		}
 	}
 }

@@ -84,7 +84,7 @@ public class UnityAdsButtonStage : MonoBehaviour
 				loadWindow.gameObject.SetActive(false);
 			}
 
-			if (r != UnityEngine.Advertisements.ShowResult.Failed)
+			if (r == UnityEngine.Advertisements.ShowResult.Finished)
 			{
 				GetMediationReward();
 			}
@@ -167,6 +167,9 @@ public class UnityAdsButtonStage : MonoBehaviour
 										}
 									);
 		jo.Start();
-		loadWindow.gameObject.SetActive(false);
+		if (loadWindow != null)
+		{
+			loadWindow.gameObject.SetActive(false);
+		}
 	}
 }

@@ -256,6 +256,12 @@ public class UtilityOld : MonoBehaviour
 	{
 		//对象空
 		if( g == null ) return;
+
+		//通常メッシュのレンダラーならば対象
+		if( g.GetComponent<Renderer>() != null )
+		{
+			g.GetComponent<Renderer>().enabled = false;
+		}
 		
 		//Sprite ならば
 		if( g.GetComponent<UISprite>() != null )
@@ -328,6 +334,12 @@ public class UtilityOld : MonoBehaviour
 	{
 		//对象空
 		if( g == null ) return;
+
+		//通常メッシュのレンダラーならば対象
+		if( g.GetComponent<Renderer>() != null )
+		{
+			g.GetComponent<Renderer>().enabled = true;
+		}
 		
 		//Sprite ならば
 		if( g.GetComponent<UISprite>() != null )
@@ -391,7 +403,7 @@ public class UtilityOld : MonoBehaviour
 		}
 
 		//入れ替え
-		for( int i = 0 ; i < change.Length ; i ++ )
+		for( int i = change.Length - 1 ; i >= 0 ; i -- )
 		{
 			if( change[i] == null ) continue;
 			text =  text.Replace( "#" + ( i + 1 ) , change[i].ToString() );
@@ -434,7 +446,7 @@ public class UtilityOld : MonoBehaviour
 			    string.IsNullOrEmpty( text ) == false )
 			{
 				//もう一度
-				string[] valueList = GetTagStringHas( text , tag );
+				string[] valueList = GetTagString( text , tag );
 				
 				//正常か
 				if( stringList != null && stringList.Count > 0 &&
@@ -1699,7 +1711,7 @@ public class UtilityOld : MonoBehaviour
 		var sr = new System.IO.StreamReader( fi.OpenRead() );
 		while ( sr.Peek() != -1 )
 		{
-			textData += sr.ReadLine();
+			textData += sr.ReadToEnd();
 		}
 		
 		//終了
@@ -1722,7 +1734,7 @@ public class UtilityOld : MonoBehaviour
 			}
 		}
 
-		return int.Parse( outputData );
+		return outputData.Length == 0 ? 0 : int.Parse( outputData );
 	}
 
 	//	文字列をユニオンして戻す

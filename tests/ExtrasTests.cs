@@ -74,10 +74,11 @@ public class ExtrasTests
 	[Fact]
 	public void J34_TheObjectFollowsTheDragThroughItsOffsetParent()
 	{
-		Play.Fresh();
+		Session session = Play.Fresh();
 		ObveZa.MonoBehaviour.Finger.Flick flick = Examples.Flick();
-		Assert.Equal("Offset", flick.transform.parent.name);
-		Assert.Equal("Board", flick.transform.parent.parent.name);
+		Assert.Contains(session.log, line => line.StartsWith("Card follows the finger under Offset"));
+		Assert.Equal("Board", flick.transform.parent.name);
+		Assert.Equal(1, flick.transform.parent.childCount);
 		Vector3 moved = flick.transform.position;
 		Assert.InRange(moved.x, 0.3f, 0.36f);
 		Assert.InRange(moved.y, 0.4f, 0.53f);
@@ -106,12 +107,22 @@ public class ExtrasTests
 		Assert.Contains("StringReplace: b-b-a", session.log);
 		Assert.Contains("GetGlobalChild: Root/Middle/Deep", session.log);
 		Assert.Equal(Global.deviceId, global::Utility.DeviceId);
+		Assert.Equal(0, UtilityOld.IntegerExtract("none"));
+		GameObject parent = new GameObject("Shown");
+		GameObject child = new GameObject("Mesh");
+		child.transform.parent = parent.transform;
+		Renderer[] renderers = { parent.AddComponent<Renderer>(), child.AddComponent<Renderer>() };
+		UtilityOld.Invisible(parent);
+		Assert.All(renderers, r => Assert.False(r.enabled));
+		UtilityOld.Visible(parent);
+		Assert.All(renderers, r => Assert.True(r.enabled));
 	}
 
 	[Theory]
 	[InlineData("<b>one</b><b>two</b>", new[] { "one", "two" })]
 	[InlineData("x <b>a<i>b</i></b> y", new[] { "a<i>b</i>" })]
 	[InlineData("no tags", new string[0])]
+	[InlineData("<b>x</b><b>y</b><b>x</b>", new[] { "x", "y", "x" })]
 	public void TagStringsAreParsedInOrder(string text, string[] expected)
 	{
 		Assert.Equal(expected, UtilityOld.GetTagString(text, "b"));

@@ -33,7 +33,7 @@ namespace ObveZa.MonoBehaviour.Finger {
 				offset.transform.position = Vector3.Lerp (offset.transform.position , finishPosition , Time.deltaTime * speed);
 
 				// 移動動画カメラは指定した位置にだいたい戻ったかどうか
-				if (Mathf.Abs (Vector3.Distance (offset.transform.position , -finishPosition)) <= 0.01f) {
+				if (Input.touchCount < index + 1 && Mathf.Abs (Vector3.Distance (offset.transform.position , finishPosition)) <= 0.01f) {
 					// 親を以前の親を戻す
 					gameObject.transform.parent = offset.transform.parent;
 
@@ -121,7 +121,7 @@ namespace ObveZa.MonoBehaviour.Finger {
 			offset.transform.position = Vector3.Lerp (offset.transform.position , finishPosition , Time.deltaTime * speed);
 
 			// 移動動画カメラは指定した位置に戻ったかどうか
-			if (Input.GetMouseButton (0) == false && Mathf.Abs (Vector3.Distance (offset.transform.position , -finishPosition)) <= 0.01f) {
+			if (Input.GetMouseButton (0) == false && Mathf.Abs (Vector3.Distance (offset.transform.position , finishPosition)) <= 0.01f) {
 				// 親を以前の親を戻す
 				gameObject.transform.parent = offset.transform.parent;
 
