@@ -22,13 +22,14 @@ public class StageTests
 	{
 		BubbleManager.SetItemUseFlag((int)BubbleManager.Item.Reflection, true);
 		Session session = Play.Stage(1);
+		System.Func<float[]> guideXs = () => Bubbles.rayBubbles.Where(b => b.gameObject.activeSelf).Select(b => b.transform.localPosition.x).ToArray();
 		session.Do("touch 630 500");
-		float[] xs = Bubbles.rayBubbles.Where(b => b.gameObject.activeSelf).Select(b => b.transform.localPosition.x).ToArray();
+		float[] xs = guideXs();
 		Assert.True(xs.Max() > 280f);
 		Assert.True(xs.Last() < xs.Max() - 50f);
 		// Aimed at the wall above the height where the guide reflects: no guide bubble is left from the last aim.
 		session.Do("move 639 850");
-		xs = Bubbles.rayBubbles.Where(b => b.gameObject.activeSelf).Select(b => b.transform.localPosition.x).ToArray();
+		xs = guideXs();
 		Assert.Equal(xs.OrderBy(x => x), xs);
 	}
 
