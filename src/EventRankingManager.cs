@@ -417,7 +417,7 @@ public class EventRankingManager : MonoBehaviour {
 	}
 
 	void TouchBackButton () {
-		SceneManager2.instance.Load ("StageSelect000");
+		SceneManager.instance.Load ("StageSelect000");
 	}
 
 	public static void CheckEvent () {

@@ -97,7 +97,7 @@ public class GiftIndex : MonoBehaviour
 				}
 			}
 			WorldManager.worldMode = WorldManager.Mode.Normal;
-			SceneManager2.instance.Load(Application.loadedLevelName);
+			SceneManager.instance.Load(Application.loadedLevelName);
 			break;
 		case BuyButton.Category.DifficultStageUnlock:
 			for(i = 1; i <= elementVolume; i++)
@@ -113,7 +113,7 @@ public class GiftIndex : MonoBehaviour
 				}
 			}
 			WorldManager.worldMode = WorldManager.Mode.Difficult;
-			SceneManager2.instance.Load(Application.loadedLevelName);
+			SceneManager.instance.Load(Application.loadedLevelName);
 			break;
 		case BuyButton.Category.Diamond_1:
 			SaveData.instance.data.diamondPoint += elementVolume;
@@ -132,7 +132,7 @@ public class GiftIndex : MonoBehaviour
 					}
 				}
 			WorldManager.worldMode = WorldManager.Mode.Wednesday;
-			SceneManager2.instance.Load(Application.loadedLevelName);
+			SceneManager.instance.Load(Application.loadedLevelName);
 			break;
 		}
 	}

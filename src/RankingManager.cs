@@ -501,11 +501,11 @@ public class RankingManager : MonoBehaviour
 		// flag.
 		if(MainManager.instance.stageSelectToRankingFlag)
 		{
-			SceneManager2.instance.Load("StageSelect000");
+			SceneManager.instance.Load("StageSelect000");
 		}
 		else
 		{
-			SceneManager2.instance.Load("Title");
+			SceneManager.instance.Load("Title");
 		}
 	}
 	#endregion back

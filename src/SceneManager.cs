@@ -52,10 +52,3 @@ public class SceneManager : MonoBehaviour
 		nextSceneName = null;
 	}
 }
-
-/// <summary>
-/// The same scene manager under the name that later scripts use.
-/// </summary>
-public class SceneManager2 : SceneManager
-{
-}

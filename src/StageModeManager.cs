@@ -648,7 +648,7 @@ public class StageModeManager : GameManager {
         {
             if (SaveData.instance.data.chancePoint > 0)
             {
-                SceneManager2.instance.Load("Endless");
+                SceneManager.instance.Load("Endless");
 
                 //ステージ増加処理で一応最大値処理をしているがたまに次ステージに進めないのでもう一度判定
                 if (StageData.stageNumber == (StageData.stageTotal + 1))
@@ -673,12 +673,12 @@ public class StageModeManager : GameManager {
                 {
                     firstClearFlag = false;
                     StageSelectManager.SetNextStageMotion();
-                    SceneManager2.instance.Load("StageSelect000");
+                    SceneManager.instance.Load("StageSelect000");
                 }
                 else
                 {
                     SaveData.instance.data.chancePoint--;
-                    SceneManager2.instance.Load("Stage");
+                    SceneManager.instance.Load("Stage");
                 }
             }
             else
@@ -693,7 +693,7 @@ public class StageModeManager : GameManager {
 
         if (endlessFlag)
         {
-            SceneManager2.instance.Load("ModeSelect");
+            SceneManager.instance.Load("ModeSelect");
         }
         else
         {
@@ -704,7 +704,7 @@ public class StageModeManager : GameManager {
             }
 
 
-            SceneManager2.instance.Load("StageSelect000");
+            SceneManager.instance.Load("StageSelect000");
         }
     }
 

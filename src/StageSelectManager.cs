@@ -671,7 +671,7 @@ public class StageSelectManager : MonoBehaviour
 	private void PlayStage()
 	{
         SaveData.instance.data.chancePoint--; // count onePlay
-		SceneManager2.instance.Load("Stage");
+		SceneManager.instance.Load("Stage");
 	}
 
     //=============================================================================
