@@ -26,7 +26,7 @@ public class Archery : MonoBehaviour
 	
 	// Update is called once per frame
 	private void Update () {
-        this.sprite.transform.parent.transform.eulerAngles = Vector3.forward * (57.29578f * bubbleManager.angleArchery - 90f);
+        this.sprite.transform.parent.transform.eulerAngles = Vector3.forward * (Mathf.Rad2Deg * bubbleManager.angleArchery - 90f);
 		UpdateSprite();
 		UpdateStockSprite();
 	}

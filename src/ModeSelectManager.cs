@@ -41,7 +41,7 @@ public class ModeSelectManager : MonoBehaviour
 	{
 		// Integer division truncates toward zero, so 250 stages give "StageSelect000", and so does
 		// an empty list.
-		stageButton.nextSceneName = "StageSelect" + ((SaveData.instance.data.stageStars.Count - 1) /10000).ToString("000");
+		stageButton.nextSceneName = "StageSelect" + ((SaveData.instance.data.stageStars.Count - 1) / StageSelectManager.stageIconTotal).ToString("000");
 	}
 
 	/// <summary>

@@ -10,12 +10,12 @@ public partial class StageData : MonoBehaviour {
 
     public static string Get(int stageNumber,DataOffset offset) 
     {
-        return StageData.data[stageNumber * 2 + (int)offset];
+        return StageData.data[stageNumber * (int)DataOffset.Total + (int)offset];
     }
 
     public static int stageTotal
     {
-        get { return (StageData.data.Length / 2); }
+        get { return (StageData.data.Length / (int)DataOffset.Total); }
     }
 
 	private void Start()

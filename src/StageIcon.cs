@@ -48,7 +48,7 @@ public class StageIcon : MonoBehaviour {
     private void InitStageIndex()
     {
         string worldNumber_s = Application.loadedLevelName.Replace("StageSelect", string.Empty);
-        stageIndex = int.Parse(name) + int.Parse(worldNumber_s) * 10000;
+        stageIndex = int.Parse(name) + int.Parse(worldNumber_s) * StageSelectManager.stageIconTotal;
 
 
         if (stageIndex < 10)

@@ -636,7 +636,7 @@ public class StageModeManager : GameManager {
             }
             else
             {
-                backButtons[i].nextSceneName = "StageSelect" + ((stageNumber - 1) / 10000).ToString("000");
+                backButtons[i].nextSceneName = "StageSelect" + ((stageNumber - 1) / StageSelectManager.stageIconTotal).ToString("000");
             }
         }
     }

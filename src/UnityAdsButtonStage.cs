@@ -159,7 +159,7 @@ public class UnityAdsButtonStage : MonoBehaviour
 												"action_state01", 1.ToString(),
 												"action_state02", SaveData.instance.data.unityAdsHeartNum.ToString(),
 												"action_state03", SaveData.instance.data.chancePoint.ToString(),
-												"user_state01", 5.ToString(),
+												"user_state01", UnityAdsButton.UnityAdsDailyDispNum.ToString(),
 												"user_state02", (SaveData.instance.data.unityAdsDaily + 1).ToString(),
 												"user_state03", SaveData.instance.data.diamondPoint.ToString(),
 												"action_category", "121",

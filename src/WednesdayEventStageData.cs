@@ -13,8 +13,7 @@ public class WednesdayEventStageData : MonoBehaviour
 		TouchTotal,
 		Blocks,
 		/// <summary>
-		/// Total is the stride, 2. Get and stageTotal use a literal 2 instead, so adding a field
-		/// here requires changing both of them.
+		/// Total is the stride, 2, that Get and stageTotal use.
 		/// </summary>
 		Total,
 	}
@@ -133,14 +132,14 @@ public class WednesdayEventStageData : MonoBehaviour
 		// Example: Get(3, DataOffset.Blocks) reads data[7], the layout paired with "48". Get(0,
 		// DataOffset.TouchTotal) reads data[0], which is "21". Passing DataOffset.Total reads the
 		// following stage's TouchTotal, and on the last stage it throws.
-		return data[ stageNumber * 2 + (int)offset ];
+		return data[ stageNumber * (int)DataOffset.Total + (int)offset ];
 	}
 
 	static public int stageTotal
 	{
 		// Integer division: 120 entries give 60 stages. A trailing entry without a partner would
 		// be left out of the count.
-		get{ return data.Length / 2; }
+		get{ return data.Length / (int)DataOffset.Total; }
 	}
 
 	void Start ()
