@@ -236,7 +236,7 @@ public class BubbleManager : MonoBehaviour
         //初期化時のみ実行
         if (firstCreate)
         {
-            bubbleNum = new int[(int)spriteNames.Count];
+            bubbleNum = new int[spriteNames.Count];
             //スプライト、パーティクル用マテリアルを代入
             Bubble.Attribute attribute = new Bubble.Attribute();
             for (int i = 0; i < spriteNames.Count; i++)
@@ -1978,7 +1978,7 @@ public class BubbleManager : MonoBehaviour
     public void releaseBubble()
     {
         //色が規定数以上揃っていた時、まとめて消す処理へ
-        if (countColor >= (int)bubbleReleaseCount)
+        if (countColor >= bubbleReleaseCount)
         {
             for (int y = 0; y < bubbleTotalY; y++)
             {

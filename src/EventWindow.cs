@@ -116,8 +116,8 @@ public class EventWindow : MonoBehaviour {
 			                                      eventEndMinute);
 			
 			TimeSpan diffTimeSpan = eventEndDate - nowServerDate;
-			int diffDay = (int)diffTimeSpan.Days;
-			int diffHour = (int)diffTimeSpan.Days * 24 + eventEndSecond - int.Parse (serverDateTime.dt_h);
+			int diffDay = diffTimeSpan.Days;
+			int diffHour = diffTimeSpan.Days * 24 + eventEndSecond - int.Parse (serverDateTime.dt_h);
 			string diffHourText = !MainManager.instance.GetLanguageIsJapanese () ? " hours left" : "時間";
 			if(diffHour >= 24){
 				diffHourText = !MainManager.instance.GetLanguageIsJapanese () ? " days left" : "日";

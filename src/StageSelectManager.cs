@@ -186,7 +186,7 @@ public class StageSelectManager : MonoBehaviour
 		
 
         this.vecTemp = cameraDragCollider.transform.localScale;
-        this.vecTemp.x = (float)Screen.width * 1.5f * 0.5f;
+        this.vecTemp.x = Screen.width * 1.5f * 0.5f;
         this.vecTemp.y += this.copyOffsetY * (stageIcons.Count * ((float)stageIconsAll.Count / 100));
 		this.vecTemp.y *= 0.562f; // drag 修正
         cameraDragCollider.transform.localScale = this.vecTemp;
@@ -384,7 +384,7 @@ public class StageSelectManager : MonoBehaviour
                 icon.transform.parent = this.stageIcons[inLoop].transform.parent;
                 icon.transform.localScale = this.stageIcons[inLoop].transform.localScale;
                 icon.transform.localPosition = this.stageIcons[inLoop].transform.localPosition +
-                    (Vector3.up * (float)loop * this.copyOffsetY);
+                    (Vector3.up * loop * this.copyOffsetY);
                 icon.name = (loop * this.stageIcons.Count + (inLoop + 1) + (worldNum * 100)).ToString("000");
                 icon.Init();
                 this.stageIconsAll.Add( icon );
