@@ -1650,8 +1650,7 @@ public class UtilityOld : MonoBehaviour
 	//---------新しいマテリアル---------
 	public static Material CreateTextureMaterial()
 	{
-		Material mat = new Material( Shader.Find( "Custom/UnlitAlpha" ) );
-		return mat;
+		return new Material( Shader.Find( "Custom/UnlitAlpha" ) );
 	}
 	
 	//	オブジェクト作成（新規

@@ -81,8 +81,7 @@ namespace ObveZa.MonoBehaviour.WWW.Json {
 				Debug.Log ("urlが設定されていません。");
 				return null;
 			}
-			JsonOperation operation = new JsonOperation (this , url , success , failure , parameter);
-			return operation;
+			return new JsonOperation (this , url , success , failure , parameter);
 		}
 		/// <summary>
 		/// 接続を開始する前に処理を作成します。
@@ -91,8 +90,7 @@ namespace ObveZa.MonoBehaviour.WWW.Json {
 		/// <param name="success">通信が成功されたときの処理</param>
 		/// <param name="parameter">パラメーター</param>
 		public JsonOperation Connect (string url , Action success , params string[] parameter) {
-			JsonOperation operation = Connect (url , success , null , parameter);
-			return operation;
+			return Connect (url , success , null , parameter);
 		}
 		/// <summary>
 		/// 接続を開始する前に処理を作成します。
@@ -100,8 +98,7 @@ namespace ObveZa.MonoBehaviour.WWW.Json {
 		/// <param name="url">url</param>
 		/// <param name="parameter">パラメーター</param>
 		public JsonOperation Connect (string url , params string[] parameter) {
-			JsonOperation operation = Connect (url , null , null , parameter);
-			return operation;
+			return Connect (url , null , null , parameter);
 		}
 		
 		/// <summary>
