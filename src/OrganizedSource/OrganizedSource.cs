@@ -1,4 +1,4 @@
-// EventWindow imports these two namespaces; nothing in them is called yet.
+// EventWindow imports these two namespaces; nothing in them is called.
 namespace OrganizedSource
 {
 	static class NamespaceMarker

@@ -1,4 +1,4 @@
-// SaveData imports this namespace; nothing in it is called yet.
+// SaveData imports this namespace; nothing in it is called.
 namespace Cross.MonoBehaviour
 {
 	static class NamespaceMarker
