@@ -891,7 +891,7 @@ public class StageSelectManager : MonoBehaviour
 		 
 		switch ( stageNum ) 
 		{
-		case 5:
+		case UNLOCK_ALL_COLOR_BUBBLE:
 			if ( MainManager.instance.GetLanguageIsJapanese( false ) ) {
 				itemName = "虹バブル";
 				massage = "全ての色のバブルと同じとして扱います。";
@@ -903,7 +903,7 @@ public class StageSelectManager : MonoBehaviour
 			OpenUnlockWindow( "block_19_1", itemName, massage );
 			break;					
 
-		case 10:
+		case UNLOCK_BOMB_BUBBLE:
 			if ( MainManager.instance.GetLanguageIsJapanese( false ) ) {
 				itemName = "ボムバブル";
 				massage = "周りのバブルを破壊します。";
@@ -915,7 +915,7 @@ public class StageSelectManager : MonoBehaviour
 			OpenUnlockWindow( "block_18_1", itemName, massage );
 			break;					
 
-		case 20:
+		case UNLOCK_SAME_COLOR_BUBBLE:
 			if ( MainManager.instance.GetLanguageIsJapanese( false ) ) {
 				itemName = "雷バブル";
 				massage = "同じ色のバブルを全て破壊します。";
@@ -927,7 +927,7 @@ public class StageSelectManager : MonoBehaviour
 			OpenUnlockWindow( "block_22_1", itemName, massage );
 			break;
 
-		case 30:
+		case UNLOCK_REFLECTION:
 			if ( MainManager.instance.GetLanguageIsJapanese( false ) ) {
 				itemName = "反射";
 				massage = "ターゲットが壁に反射するようになります";

@@ -214,7 +214,7 @@ public class UnityAdsManager : MonoBehaviour
             {
                 if(unityAdsType == UnityAdsType.Daily)
                 {
-                    if (SaveData.instance.data.unityAdsDaily < 5)
+                    if (SaveData.instance.data.unityAdsDaily < UnityAdsButton.UnityAdsDailyDispNum)
                     {
                         SaveData.instance.data.unityAdsDaily += 1;
 
@@ -243,7 +243,7 @@ public class UnityAdsManager : MonoBehaviour
             }
             else if (unityAdsType == UnityAdsType.Daily)
             {
-                if (SaveData.instance.data.unityAdsDaily < 5)
+                if (SaveData.instance.data.unityAdsDaily < UnityAdsButton.UnityAdsDailyDispNum)
                 {
                     return true;
                 }
