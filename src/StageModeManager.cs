@@ -183,7 +183,7 @@ public class StageModeManager : GameManager {
         InitResult();
         resultWindow.InitStar();
         InitStageGauge();
-        MainManager.instance.OpenInformationDialog(3);
+        MainManager.instance.OpenInformationDialog((int)DialogNumber.NoChanceMessage);
         MissionFinish();
     }
 	
